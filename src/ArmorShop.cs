@@ -46,7 +46,7 @@ public class ArmorShop : UIElement {
 		Instance = this;
 		// Closing also puts the worn helmet and body back on the character.
 		ClosePanel ();
-		if (Lang.Selected == CurentLang.RU)
+		if (Lang.Selected == Language.RU)
 		{
 			PowerT.text = Lang.PowerRU;
 			
@@ -65,7 +65,7 @@ public class ArmorShop : UIElement {
 		UpdateTotalArmorParam (SelectedArmor);
 		UpdateUpgradeParams (null);
 		PlayerStats.Instance.DemoPlayer.SetActive (true);
-		if (Lang.Selected == CurentLang.RU)
+		if (Lang.Selected == Language.RU)
 		{
 			HeadArmorT.text = Lang.HeadArmorRU;
 			BodyArmorT.text = Lang.BodyArmorRU;
@@ -281,7 +281,7 @@ public class ArmorShop : UIElement {
 				TempDefence += selectedWep[i].Protection;
 				TempWeight += selectedWep[i].Weighth;
 			}
-			if (Lang.Selected == CurentLang.RU)
+			if (Lang.Selected == Language.RU)
 			{
 
 				HealthIMG.fillAmount = TempHealth/(250);
@@ -306,7 +306,7 @@ public class ArmorShop : UIElement {
 			HealthIMG.fillAmount = 100f/(250f);
 			DefenceIMG.fillAmount = 0;
 			WeigthIMG.fillAmount = 80f/(150f);
-			if (Lang.Selected == CurentLang.RU)
+			if (Lang.Selected == Language.RU)
 			{
 				Health.text = Lang.MaxLifeRU + 100;
 				Defence.text = Lang.DefenceRU + 0;

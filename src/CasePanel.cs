@@ -59,7 +59,7 @@ public class CasePanel : UIElement {
     {
 		// Case descriptions are filled in only for Russian. In other languages only the caption
 		// changes, and the description texts keep their scene values.
-		if (Lang.Selected == Language.RUS) {
+		if (Lang.Selected == Language.RU) {
 			CaseCaptionText.text = Lang.CasesRU;
 			X5CaseText.text = "20-200 ОПЫТА, 50-500 КРЕДИТОВ, ПРОСТОЙ СКИН";
 			X10CaseText.text = "ПРОСТАЯ ПУШКА ИЛИ СКИН";
@@ -188,12 +188,12 @@ public class CasePanel : UIElement {
 		if (bucks == 5) {
 
 			// Integer Random.Range excludes the maximum, so cash is 50..499 and XP is 20..199.
-			// Both overwrite the "addcash" and "xp" keys instead of adding to them.
+			// "addcash" is overwritten; the XP prize is added to the stored XP.
 			int _cash = Random.Range(50,500);
 			int _xp = Random.Range(20,200);
 
 			PlayerPrefs.SetInt("addcash", _cash);
-			PlayerPrefs.SetInt("xp", _xp);
+			PlayerPrefs.SetInt("xp", PlayerPrefs.GetInt("xp") + _xp);
 
 			wepItem temp = null;
 			// Makes up to guns.Length random draws, with repeats, looking for a gun the player
@@ -233,7 +233,7 @@ public class CasePanel : UIElement {
 
 			PFab.Instance.SavePlayerStats();
 
-			if (Lang.Selected == Language.RUS) {
+			if (Lang.Selected == Language.RU) {
 				PrizeCaseCaption.text = "НАГРАДА: ";
 				PrizeCaseDescription.text = _xp + " ОПЫТА.    " + _cash + " КРЕДИТОВ.";
 			} else {
@@ -248,7 +248,7 @@ public class CasePanel : UIElement {
 			GameObject go2 = Instantiate (PrizeCaseDescriptionPrefab);
 			go2.transform.SetParent (PrizeCaseContainer.transform, false);
 			go2.GetComponentInChildren<RawImage> ().texture = temp.icon;
-			if (Lang.Selected == Language.RUS) {
+			if (Lang.Selected == Language.RU) {
 				// Only Russian overrides the label; other languages keep the prefab's text.
 				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
 			}
@@ -278,7 +278,7 @@ public class CasePanel : UIElement {
 				PlayerPrefs.SetInt (temp.prefabName + "owns", 1);
 
 				// A won infantry weapon also becomes the selected infantry weapon.
-				if (temp.classWep == WepClass.Infantry) {
+				if (temp.classWep == ClassWeapoon.Infantry) {
 					PlayerPrefs.SetString ("Infantrywep", temp.prefabName);
 				}
 
@@ -337,7 +337,7 @@ public class CasePanel : UIElement {
 				GameObject go2 = Instantiate (PrizeCaseDescriptionPrefab);
 				go2.transform.SetParent (PrizeCaseContainer.transform, false);
 				go2.GetComponentInChildren<RawImage> ().texture = temp.icon;
-				if (Lang.Selected == Language.RUS) {
+				if (Lang.Selected == Language.RU) {
 					go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
 				}
 
@@ -390,7 +390,7 @@ public class CasePanel : UIElement {
 			GameObject go2 = Instantiate (PrizeCaseDescriptionPrefab);
 			go2.transform.SetParent (PrizeCaseContainer.transform, false);
 			go2.GetComponentInChildren<RawImage> ().texture = temp.icon;
-			if (Lang.Selected == Language.RUS) {
+			if (Lang.Selected == Language.RU) {
 				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
 			}
 
@@ -408,7 +408,7 @@ public class CasePanel : UIElement {
 			if(temp3== null) temp3 = LVL1PrizeWeps[0];
 			PlayerPrefs.SetInt (temp3.prefabName + "owns", 1);
 
-			if (temp3.classWep == WepClass.Infantry) {
+			if (temp3.classWep == ClassWeapoon.Infantry) {
 				PlayerPrefs.SetString ("Infantrywep", temp3.prefabName);
 			}
 
@@ -467,7 +467,7 @@ public class CasePanel : UIElement {
 			GameObject go2 = Instantiate (PrizeCaseDescriptionPrefab);
 			go2.transform.SetParent (PrizeCaseContainer.transform, false);
 			go2.GetComponentInChildren<RawImage> ().texture = temp.icon;
-			if (Lang.Selected == Language.RUS) {
+			if (Lang.Selected == Language.RU) {
 				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
 			}
 
@@ -485,7 +485,7 @@ public class CasePanel : UIElement {
 			if(temp3== null) temp3 = LVL2PrizeWeps[0];
 			PlayerPrefs.SetInt (temp3.prefabName + "owns", 1);
 
-			if (temp3.classWep == WepClass.Infantry) {
+			if (temp3.classWep == ClassWeapoon.Infantry) {
 				PlayerPrefs.SetString ("Infantrywep", temp3.prefabName);
 			}
 
@@ -502,9 +502,9 @@ public class CasePanel : UIElement {
 			int _xp1 = UnityEngine.Random.Range (500, 2000);
 
 			PlayerPrefs.SetInt("addcash", _cash1);
-			PlayerPrefs.SetInt("xp", _xp1);
+			PlayerPrefs.SetInt("xp", PlayerPrefs.GetInt("xp") + _xp1);
 
-			if (Lang.Selected == Language.RUS) {
+			if (Lang.Selected == Language.RU) {
 				PrizeCaseCaption.text = "НАГРАДА: ";
 				PrizeCaseDescription.text = _xp1 + " ОПЫТА.    " + _cash1 + " КРЕДИТОВ.";
 			} else {
@@ -577,7 +577,7 @@ public class CasePanel : UIElement {
 			if(temp3== null) temp3 = LVL3PrizeWeps[0];
 			PlayerPrefs.SetInt (temp3.prefabName + "owns", 1);
 
-			if (temp3.classWep == WepClass.Infantry) {
+			if (temp3.classWep == ClassWeapoon.Infantry) {
 				PlayerPrefs.SetString ("Infantrywep", temp3.prefabName);
 			}
 
@@ -588,7 +588,7 @@ public class CasePanel : UIElement {
 			go3.transform.SetParent (PrizeCaseContainer.transform, false);
 			go3.GetComponentInChildren<RawImage> ().texture = temp3.icon;
 
-			if (Lang.Selected == Language.RUS) {
+			if (Lang.Selected == Language.RU) {
 				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
 			}
 
@@ -597,9 +597,9 @@ public class CasePanel : UIElement {
 			int _iron = UnityEngine.Random.Range (100, 300);
 
 			PlayerPrefs.SetInt("addcash", _cash2);
-			PlayerPrefs.SetInt("xp", _xp2);
+			PlayerPrefs.SetInt("xp", PlayerPrefs.GetInt("xp") + _xp2);
 
-			if (Lang.Selected == Language.RUS) {
+			if (Lang.Selected == Language.RU) {
 				PrizeCaseCaption.text = "НАГРАДА: ";
 				PrizeCaseDescription.text = _xp2 + " ОПЫТА.    " + _cash2 + " КРЕДИТОВ.    " + _iron + " КРИСТАЛЛОВ!";
 			} else {
@@ -673,7 +673,7 @@ public class CasePanel : UIElement {
 			if(temp3== null) temp3 = SecretPrizeWeps[0];
 			PlayerPrefs.SetInt (temp3.prefabName + "owns", 1);
 
-			if (temp3.classWep == WepClass.Infantry) {
+			if (temp3.classWep == ClassWeapoon.Infantry) {
 				PlayerPrefs.SetString ("Infantrywep", temp3.prefabName);
 			}
 
@@ -684,14 +684,14 @@ public class CasePanel : UIElement {
 			go3.transform.SetParent (PrizeCaseContainer.transform, false);
 			go3.GetComponentInChildren<RawImage> ().texture = temp3.icon;
 
-			if (Lang.Selected == Language.RUS) {
+			if (Lang.Selected == Language.RU) {
 				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
 			}
 
 
 			int _iron1 = UnityEngine.Random.Range (100, 300);
 
-			if (Lang.Selected == Language.RUS) {
+			if (Lang.Selected == Language.RU) {
 				PrizeCaseCaption.text = "НАГРАДА: ";
 				PrizeCaseDescription.text = _iron1 + " КРИСТАЛЛОВ!";
 			} else {
@@ -707,7 +707,7 @@ public class CasePanel : UIElement {
 
 		// This runs for every tier, unmatched ones included. The English caption is never set here
 		// and keeps its scene value.
-		if (Lang.Selected == Language.RUS) {
+		if (Lang.Selected == Language.RU) {
 			PrizeCaseCaption.text = "НАГРАДА: ";
 		}
 

@@ -41,7 +41,7 @@ public class GlobalModePanel : UIElement
     public override void InitPanel ()
     {
         // Only Russian replaces the texts; other languages keep their scene values.
-        if (Lang.Selected == Language.RUS) {
+        if (Lang.Selected == Language.RU) {
             Caption.text = Lang.SelectModeRU;
             SelectMode.text = Lang.ModeRU;
             ORText.text = Lang.OrRU;

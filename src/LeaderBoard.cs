@@ -145,7 +145,7 @@ public class LeaderBoard : MonoBehaviour
     }
 
     private void ShowYourPosition(int pos) {
-        if((int)Lang.Selected == (int)Lang.RU) {
+        if(Lang.Selected == Language.RU) {
             PosText.text = "ТВОЯ ПОЗИЦИЯ: " + (pos + 1).ToString();
         } else {
             PosText.text = "YOUR RANK: " + (pos + 1).ToString();

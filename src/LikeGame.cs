@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -18,7 +17,7 @@ public class LikeGame: UIElement
     {
         Instance = this;
         // The group panel is chosen once here, so a later language change does not swap VK and FB.
-        if ((int)Lang.Selected == (int)Lang.RU) {
+        if (Lang.Selected == Language.RU) {
             VKGroupPanel.SetActive(true);
             FBGroupPanel.SetActive(false);
         } else {
@@ -34,7 +33,7 @@ public class LikeGame: UIElement
         LikeGamePanel.SetActive(true);
 
         // Only Russian overrides texts; other languages keep the texts set in the scene.
-        if((int)Lang.Selected == (int)Lang.RU) {
+        if(Lang.Selected == Language.RU) {
             LikeGameT.text = Lang.LikeGameRU;
             Yes1.text = Lang.YesRU;
             Yes2.text = Lang.YesRU;
@@ -68,7 +67,7 @@ public class LikeGame: UIElement
     public void GameLike()
     {
         GameLikePanel.SetActive(true);
-        if((int)Lang.Selected == (int)Lang.RU) {
+        if(Lang.Selected == Language.RU) {
             LeavePositiveFeeback.text = Lang.LeaveFeedbackRU;
         }
     }
@@ -76,14 +75,14 @@ public class LikeGame: UIElement
     public void GameNotLike()
     {
         GameNotLikePanel.SetActive(true);
-        if((int)Lang.Selected == (int)Lang.RU) {
+        if(Lang.Selected == Language.RU) {
             DontLikeGameT.text = Lang.DontLikeGameRU;
         }
     }
 
     public void LeaveBadFeedback()
     {
-        if((int)Lang.Selected == (int)Lang.RU) {
+        if(Lang.Selected == Language.RU) {
             OpenVK();
         } else {
             OpenFB();

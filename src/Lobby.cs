@@ -314,7 +314,7 @@ public class Lobby : MonoBehaviour
             object Passw;
             data.CustomProperties.TryGetValue("Passw", out Passw);
 
-            if ((GameModes)Mode == GameMode.Instance.Mode && (string)Passw == string.Empty && (data.PlayerCount < data.MaxPlayers))
+            if ((GameModes)Mode == selected && (string)Passw == string.Empty && (data.PlayerCount < data.MaxPlayers))
             {
                 GameMode.Instance.ErrorText = string.Empty;
                 GameMode.Instance.Mode = selected;

@@ -27,7 +27,7 @@ public class MainPanel : MonoBehaviour
         individualPlay.GetComponent<Button>().onClick.AddListener(() => { PlayGame(); });
 
 
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             individualPlay.GetComponentInChildren<Text>().text = Lang.QuickPlayRU;
         } else {
             individualPlay.GetComponentInChildren<Text>().text = "PLAY";
@@ -40,7 +40,7 @@ public class MainPanel : MonoBehaviour
         individualServer.transform.SetParent(ParentBtnObject.transform, false); //Set parent of button. false makes not override parent bounds
         individualServer.GetComponent<Button>().onClick.AddListener(() => { OpenServerWindow(); });
 
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             individualServer.GetComponentInChildren<Text>().text = Lang.ServersRU;
         } else {
             individualServer.GetComponentInChildren<Text>().text = "SERVER";
@@ -54,7 +54,7 @@ public class MainPanel : MonoBehaviour
         individualStats.transform.SetParent(ParentBtnObject.transform, false); //Set parent of button. false makes not override parent bounds
         individualStats.GetComponent<Button>().onClick.AddListener(() => { OpenStats(); });
 
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             individualStats.GetComponentInChildren<Text>().text = Lang.PlStatsRU;
         } else {
             individualStats.GetComponentInChildren<Text>().text = "STATS";
@@ -68,7 +68,7 @@ public class MainPanel : MonoBehaviour
         GameObject individualShop = Instantiate(ButtonPrefab) as GameObject; //Instantiate button we want to add
         individualShop.transform.SetParent(ParentBtnObject.transform, false); //Set parent of button. false makes not override parent bounds
         individualShop.GetComponent<Button>().onClick.AddListener(() => { OpenShopWindow(); });
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             individualShop.GetComponentInChildren<Text>().text = Lang.ShopRU;
         } else {
             individualShop.GetComponentInChildren<Text>().text = "SHOP";
@@ -84,7 +84,7 @@ public class MainPanel : MonoBehaviour
         individualOptions.transform.SetParent(ParentBtnObject.transform, false); //Set parent of button. false makes not override parent bounds
         individualOptions.GetComponent<Button>().onClick.AddListener(() => { OpenOptionsWindow(); });
 
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             individualOptions.GetComponentInChildren<Text>().text = Lang.OptionsRU;
         } else {
             individualOptions.GetComponentInChildren<Text>().text = "OPTIONS";
@@ -98,7 +98,7 @@ public class MainPanel : MonoBehaviour
         individualExit.transform.SetParent(ParentBtnObject.transform, false); //Set parent of button. false makes not override parent bounds
         individualExit.GetComponent<Button>().onClick.AddListener(() => { OpenQuitWindow(); });
 
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             individualExit.GetComponentInChildren<Text>().text = Lang.QuitRU;
         } else {
             individualExit.GetComponentInChildren<Text>().text = "QUIT";

@@ -16,7 +16,7 @@ public class MinigamesPanel : UIElement
 
     void Start() {
         Instance = this;
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             Caption.text = Lang.PlayMinigamesRU;
             BackButton.text = Lang.BackRU;
             MinigamesMMenu.text = Lang.MinigamesRU;

@@ -34,7 +34,7 @@ public class OptionsPanel : UIElement {
     public override void InitPanel() {
         OptPanel.SetActive(true);
 
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             SoundTXT.text = Lang.MusicRU;
             VolumeTXT.text = Lang.VolumeRU;
             MouseTXT.text = Lang.MouseSensRU;

@@ -61,7 +61,7 @@ public class PFab : MonoBehaviour {
                     {
                         ConnState = InetConnectionState.Error;
 
-                        if (Lang.Selected == ELanguage.Russian && Lobby.Instance != null) Lobby.Instance.ShowErrorWindow("Ошибка интернет соединения. Проверьте подключение!", 2, 0);
+                        if (Lang.Selected == Language.RU && Lobby.Instance != null) Lobby.Instance.ShowErrorWindow("Ошибка интернет соединения. Проверьте подключение!", 2, 0);
                         else if (Lobby.Instance != null) Lobby.Instance.ShowErrorWindow("Internet connection error! Please check connection!", 2, 0);
                     }
                 }));
@@ -406,7 +406,7 @@ public class PFab : MonoBehaviour {
 
 					if (car && !Upgrade)
 				{ 
-					if (car.Cost > 0 && car.Cost <=  Bucks && car.CostCurrency == Currency.Bucks)
+					if (car.Cost > 0 && car.Cost <=  Bucks && car.CostCurrency == Currency.Gold)
 					{
 						StartCoroutine(ByCarInBucksItself(0, car));
 					}
@@ -418,7 +418,7 @@ public class PFab : MonoBehaviour {
 				}
 				else
 				{
-					if (Upgrade.cost > 0 && Upgrade.cost <= Bucks && Upgrade.cur == Currency.Bucks)
+					if (Upgrade.cost > 0 && Upgrade.cost <= Bucks && Upgrade.cur == Currency.Gold)
 					{
 						StartCoroutine(ByCarInBucksItself(0, car, Upgrade));
 					}
@@ -475,7 +475,7 @@ public class PFab : MonoBehaviour {
 						StartCoroutine(BySkinItself(skinItem));
 					}
 
-					if (skinItem.cost > 0 && skinItem.cost <= Bucks && skinItem.cur == Currency.Bucks)
+					if (skinItem.cost > 0 && skinItem.cost <= Bucks && skinItem.cur == Currency.Gold)
 					{
 						StartCoroutine(BySkinItself(skinItem));
 					}
@@ -571,7 +571,7 @@ public class PFab : MonoBehaviour {
 				}
 				else if (TypeItem)
 				{
-					if (TypeItem.cost > 0 && TypeItem.cost <= Bucks && TypeItem.cur == Currency.Bucks)
+					if (TypeItem.cost > 0 && TypeItem.cost <= Bucks && TypeItem.cur == Currency.Gold)
 					{
 						StartCoroutine(ByItemInBucksItself(0, WepItem, TypeItem));
 					}
@@ -588,7 +588,7 @@ public class PFab : MonoBehaviour {
 						StartCoroutine(ByItemInCrystalItself(0, WepItem, TypeItem));
 					}
 
-					if (WepItem.cost > 0 && WepItem.cost <= Bucks && WepItem.cur == Currency.Bucks)
+					if (WepItem.cost > 0 && WepItem.cost <= Bucks && WepItem.cur == Currency.Gold)
 					{
 						StartCoroutine(ByItemInBucksItself(0, WepItem, TypeItem));
 					}
@@ -640,7 +640,7 @@ public class PFab : MonoBehaviour {
 					StartCoroutine(ByArmorItself(armorItem));
 				}
 
-				if (armorItem.cost > 0 && armorItem.cost <= Bucks && armorItem.cur == Currency.Bucks)
+				if (armorItem.cost > 0 && armorItem.cost <= Bucks && armorItem.cur == Currency.Gold)
 				{
 					StartCoroutine(ByArmorItself(armorItem));
 				}
@@ -1197,7 +1197,7 @@ public class PFab : MonoBehaviour {
 						StartCoroutine(ByAmmoInCrystalItself(WepItem, car, null));
 					}
 
-					if (car.RepairCost > 0 && car.RepairCost <= Bucks && car.RepairCurrency == Currency.Bucks)
+					if (car.RepairCost > 0 && car.RepairCost <= Bucks && car.RepairCurrency == Currency.Gold)
 					{
 						StartCoroutine(ByAmmoInBucksItself(WepItem, car));
 					}
@@ -1352,7 +1352,7 @@ public class PFab : MonoBehaviour {
 					StartCoroutine(ByAmmoInCrystalItself(WepItem, car, cWep));
 				}
 
-				if (car.RepairCost > 0 && car.RepairCost <= Bucks && car.RepairCurrency == Currency.Bucks)
+				if (car.RepairCost > 0 && car.RepairCost <= Bucks && car.RepairCurrency == Currency.Gold)
 				{
 					StartCoroutine(ByAmmoInBucksItself(WepItem, car));
 				}

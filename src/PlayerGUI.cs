@@ -200,7 +200,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 			// Alpha is the seconds left, so it starts at 3 and reaches 0 when the timer ends.
 			fragAlpha.a = fragTime;
 			GUI.color = fragAlpha;
-			if(Lang.Selected == Lang.Languages.RU)
+			if(Lang.Selected == Language.RU)
 			{
 				GUI.Label(new Rect(Screen.width/2-375,Screen.height-50,750, 50), Lang.FraggedRU + "  +" + rew + " XP +$" + cashReward, labStyle);
 			}
@@ -224,7 +224,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 			Color promoAlpha = Color.white;
 			promoAlpha.a = promoTime;
 			GUI.color = promoAlpha;
-			if(Lang.Selected == Lang.Languages.RU)
+			if(Lang.Selected == Language.RU)
 			{
 				GUI.Label(new Rect(Screen.width/2-100,50,200, 50), Lang.PromotedRU, labStyle);
 			}
@@ -242,7 +242,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 			// Make a background box
 			GUILayout.BeginArea(new Rect(Screen.width/2-(Screen.width*0.25f), Screen.height/2-(Screen.height*0.4f), Screen.width*0.5f, Screen.height*0.8f));
 			GUILayout.BeginVertical("Box");
-			if(Lang.Selected == Lang.Languages.RU)
+			if(Lang.Selected == Language.RU)
 			{
 				GUILayout.Label(Lang.PauseRU);
 			}
@@ -259,7 +259,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 				// Kick buttons appear only for the master client.
 				if(PhotonNetwork.isMasterClient)
 				{
-					if(Lang.Selected == Lang.Languages.RU)
+					if(Lang.Selected == Language.RU)
 					{
 						if(GUILayout.Button(Lang.KickRU))
 						{
@@ -278,7 +278,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 			}
 
 			GUILayout.EndScrollView();
-			if(Lang.Selected == Lang.Languages.RU)
+			if(Lang.Selected == Language.RU)
 			{
 				GUILayout.BeginHorizontal();
 				// Only the master client reads the live list; other clients show the value stored
@@ -318,7 +318,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 				}
 				if(roomManager.Instance.botAi.Length > 1 && PhotonNetwork.isMasterClient)
 				{
-					if(GameMode.Instance.Mode != GameModes.PvP && GameMode.Instance.Mode == GameModes.Sniper && GameMode.Instance.Mode != GameModes.Surrival && GameMode.Instance.Mode != GameModes.Masher && roomManager.Instance.botAi[1].name == "Bot" && roomManager.Instance.AllBots.Count < roomManager.Instance.maxBotOptions[roomManager.Instance.maxBotOptions.Length-1])
+					if(GameMode.Instance.Mode != GameModes.PvP && GameMode.Instance.Mode != GameModes.Sniper && GameMode.Instance.Mode != GameModes.Surrival && GameMode.Instance.Mode != GameModes.Masher && roomManager.Instance.botAi[1].name == "Bot" && roomManager.Instance.AllBots.Count < roomManager.Instance.maxBotOptions[roomManager.Instance.maxBotOptions.Length-1])
 					{
 						if(GUILayout.Button(Lang.SpawnRU, butStyle, GUILayout.Width(Screen.width*0.2f)))
 						{
@@ -403,7 +403,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 				}
 				if(roomManager.Instance.botAi.Length > 1 && PhotonNetwork.isMasterClient)
 				{
-					if(GameMode.Instance.Mode != GameModes.PvP && GameMode.Instance.Mode == GameModes.Sniper && GameMode.Instance.Mode != GameModes.Surrival && GameMode.Instance.Mode != GameModes.Masher && roomManager.Instance.botAi[1].name == "Bot" && roomManager.Instance.AllBots.Count < roomManager.Instance.maxBotOptions[roomManager.Instance.maxBotOptions.Length-1])
+					if(GameMode.Instance.Mode != GameModes.PvP && GameMode.Instance.Mode != GameModes.Sniper && GameMode.Instance.Mode != GameModes.Surrival && GameMode.Instance.Mode != GameModes.Masher && roomManager.Instance.botAi[1].name == "Bot" && roomManager.Instance.AllBots.Count < roomManager.Instance.maxBotOptions[roomManager.Instance.maxBotOptions.Length-1])
 					{
 						if(GUILayout.Button("Spawn", butStyle, GUILayout.Width(Screen.width*0.2f)))
 						{
@@ -532,7 +532,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 				}
 				// The streak sound uses entry kills-2, so the second kill plays entry 0 and the
 				// third plays entry 1.
-				if(kills > 1 && kills <= killStreaksInOrder.Length-1 && killStreaksInOrder != null && killStreaksInOrder.Length >= kills-2 && killStreaksInOrder != null && killStreaksInOrder[kills-2] != null)
+				if(kills > 1 && kills <= killStreaksInOrder.Length+1 && killStreaksInOrder != null && killStreaksInOrder.Length >= kills-2 && killStreaksInOrder != null && killStreaksInOrder[kills-2] != null)
 				{
 					aS.PlayOneShot(killStreaksInOrder[kills-2]);
 				}
@@ -565,7 +565,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 		PlayerPrefs.SetInt("xp", PlayerPrefs.GetInt("xp") + 10);
 		PlayerPrefs.SetInt("addcash", PlayerPrefs.GetInt("addcash") + 5);
 		PlayerPrefs.SetInt("headshots", PlayerPrefs.GetInt("headshots") + 1);
-		if(Lang.Selected == Lang.Languages.RU)
+		if(Lang.Selected == Language.RU)
 		{
 			msg = Lang.HeadshotRU + " +10 XP +$5";
 		}

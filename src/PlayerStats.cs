@@ -49,7 +49,7 @@ public class PlayerStats : UIElement
 
     public override void UpdateInfo(){
 
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             ProfileTxt.text = Lang.ProfileRU;
         } else {
             ProfileTxt.text = "Profile:";
@@ -78,7 +78,7 @@ public class PlayerStats : UIElement
 
 
 
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             NewProfileTxt.text = Lang.ExitAccontRU;
             ClearStatsTxt.text = Lang.ResetStatsRU;
             StatsText.text = Lang.StatisticRU;
@@ -121,7 +121,7 @@ public class PlayerStats : UIElement
 
     public void OpenConfirmClrStatsPanel() {
         ConfirmClrStatsPanel.SetActive(true);
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             ConfirmClrStats.text = "Имя: " + PlayerPrefs.GetString("name") +
                                     "\nПароль: " + PlayerPrefs.GetString("passw") +
                                     "\nЗапомните эти данные! \n\nВЫ ДЕЙСТВИТЕЛЬНО ХОТИТЕ ВЫЙТИ?";

@@ -34,7 +34,7 @@ public class RoomUI : MonoBehaviour, IPointerClickHandler
         MapNameText.text = (string)MapN;
         Password = (string)Passw;
 
-        if (Lang.Selected == LangSelect.ru) {
+        if (Lang.Selected == Language.RU) {
             ModeText.text = GameMode.Instance.GetRuNameOfMode(((GameModes)Mode));
         } else {
             ModeText.text = ((GameModes)Mode).ToString();
@@ -59,7 +59,7 @@ public class RoomUI : MonoBehaviour, IPointerClickHandler
         if (PasswordText.text == Password) {
             EnterToRoom();
         } else {
-            if (Lang.Selected == LangSelect.ru) {
+            if (Lang.Selected == Language.RU) {
                 Lobby.Instance.ShowErrorWindow(Lang.WrongPasswRU, 1, PlayFabErrorCode.Success);
             } else {
                 Lobby.Instance.ShowErrorWindow("Wrong password", 1, PlayFabErrorCode.Success);
@@ -71,7 +71,7 @@ public class RoomUI : MonoBehaviour, IPointerClickHandler
 
         if (PhotonNetwork.connectedAndReady == false) {
             PlayFabErrorCode err = PlayFabErrorCode.UnknownError;
-            if (Lang.Selected == LangSelect.ru) {
+            if (Lang.Selected == Language.RU) {
                 Lobby.Instance.ShowErrorWindow(Lang.BadInternetCoccnectionRU, 0, err);
             } else {
                 Lobby.Instance.ShowErrorWindow("Bad Internet connection. Try again", 0, err);
@@ -96,7 +96,7 @@ public class RoomUI : MonoBehaviour, IPointerClickHandler
                 Lobby.Instance.EnterPasswPanel.SetActive(true);
                 Lobby.Instance.EnterPasswPanel.GetComponentInChildren<Button>().onClick.AddListener(() => { EnterToCloseRoom(); });
                 PasswordText = Lobby.Instance.EnterPasswPanel.GetComponentInChildren<InputField>();
-                if (Lang.Selected == LangSelect.ru) {
+                if (Lang.Selected == Language.RU) {
                     Lobby.Instance.EnterPasswPanel.GetComponentInChildren<Text>().text = Lang.ClosedRoomRU;
                 }
             }
@@ -104,7 +104,7 @@ public class RoomUI : MonoBehaviour, IPointerClickHandler
 		}
 		else
 		{
-            if (Lang.Selected == LangSelect.ru) {
+            if (Lang.Selected == Language.RU) {
                 Lobby.Instance.ShowErrorWindow("Макс игроков. Выбери другой", 1, PlayFabErrorCode.Success);
             } else {
                 Lobby.Instance.ShowErrorWindow("Max Players in room!", 1, PlayFabErrorCode.Success);

@@ -72,7 +72,7 @@ public class SecondaryMeleeShop : UIElement
         ClosePanel();
 	    // Only the Russian text is swapped in; for English the button keeps whatever text the
 	    // prefab has.
-	    if (Lang.Selected == Lang.Language.RU)
+	    if (Lang.Selected == Language.RU)
 	    {
 	        SecondaryButtonT.text = Lang.SecondaryWepRU;
 	    }
@@ -191,7 +191,7 @@ public class SecondaryMeleeShop : UIElement
     /// </summary>
     private void UpdateWepParam(wepItem selectedWep)
     {
-        if (Lang.Selected == Lang.Language.RU)
+        if (Lang.Selected == Language.RU)
         {
             this.Accuracy.text = Lang.AccuracyRU + ((1 - selectedWep.accuracy)*100).ToString("00");
             this.AccuracyIMG.fillAmount = 1 - selectedWep.accuracy;
@@ -514,7 +514,7 @@ public class SecondaryMeleeShop : UIElement
 
             else
             {
-                if (Lang.Selected == Lang.Language.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     InstantiateNoneUpgrade(Lang.BarrelRU, selectedWep, AttachType.barrel);
                 }
@@ -545,7 +545,7 @@ public class SecondaryMeleeShop : UIElement
 
             else
             {
-                if (Lang.Selected == Lang.Language.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     InstantiateNoneUpgrade(Lang.OpticRU, selectedWep, AttachType.sight);
                 }
@@ -576,7 +576,7 @@ public class SecondaryMeleeShop : UIElement
 
             else
             {
-                if (Lang.Selected == Lang.Language.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     InstantiateNoneUpgrade(Lang.GearRU, selectedWep, AttachType.gear);
                 }
@@ -607,7 +607,7 @@ public class SecondaryMeleeShop : UIElement
 
             else
             {
-                if (Lang.Selected == Lang.Language.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     InstantiateNoneUpgrade(Lang.MagazineRU, selectedWep, AttachType.magazine);
                 }
@@ -642,7 +642,7 @@ public class SecondaryMeleeShop : UIElement
 
             else
             {
-                if (Lang.Selected == Lang.Language.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     InstantiateNoneUpgrade(Lang.SkinRU, selectedWep, AttachType.skin);
                 }

@@ -55,7 +55,7 @@ public class ServerPanel : UIElement
 
     public override void InitPanel()
     {
-        if (Lang.Selected == (int)Lang.Languages.RU)
+        if (Lang.Selected == Language.RU)
         {
             CreateServerTXT.text = Lang.CreateRU;
             ModeTXT.text = Lang.ModeRU;
@@ -131,7 +131,7 @@ public class ServerPanel : UIElement
         string[] names = Enum.GetNames(typeof(GameModes));
         for (int i = 0; i <= names.Length - 1; i++)
         {
-            if (Lang.Selected == (int)Lang.Languages.RU)
+            if (Lang.Selected == Language.RU)
             {
 
                 Dropdown.OptionData optionData = new Dropdown.OptionData() { text = GameMode.Instance.GetRuNameOfMode((GameModes)i) };
@@ -151,7 +151,7 @@ public class ServerPanel : UIElement
         string[] names2 = Enum.GetNames(typeof(GameModes));
         for (int i = 0; i <= names2.Length - 1; i++)
         {
-            if (Lang.Selected == (int)Lang.Languages.RU)
+            if (Lang.Selected == Language.RU)
             {
 
                 Dropdown.OptionData optionData = new Dropdown.OptionData() { text = GameMode.Instance.GetRuNameOfMode((GameModes)i) };
@@ -193,7 +193,7 @@ public class ServerPanel : UIElement
 
         if (GameMode.Instance.Mode==GameModes.Sniper && !GameMode.Instance.isCurrentWepShiper(PlayerPrefs.GetString("Infantrywep")))
         {
-            if (Lang.Selected == (int)Lang.Languages.RU)
+            if (Lang.Selected == Language.RU)
             {
                 Lobby.Instance.ShowErrorWindow(Lang.ErrorSniperModeRU, 0, PlayFabErrorCode.UnknownError);
             }
@@ -250,7 +250,7 @@ public class ServerPanel : UIElement
         if (!PhotonNetwork.connectedAndReady)
         {
             PlayFabErrorCode er = PlayFabErrorCode.UnknownError;
-            if (Lang.Selected == (int)Lang.Languages.RU)
+            if (Lang.Selected == Language.RU)
             {
                 Lobby.Instance.ShowErrorWindow(Lang.BadInternetCoccnectionRU, 0, er);
                 return;

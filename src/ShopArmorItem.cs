@@ -28,7 +28,7 @@ public class ShopArmorItem : UIElement {
             PriceField.text = string.Empty;
             NameField.text = string.Empty;
             Description.text = "Select";
-            if (Lang.Selected == (int)Lang.Languages.RU)
+            if (Lang.Selected == Language.RU)
             {
                 Description.text = Lang.SelectRU;
             }
@@ -40,7 +40,7 @@ public class ShopArmorItem : UIElement {
             {
                 ByButton.SetActive(false);
                 SelectButton.SetActive(false);
-                if (Lang.Selected == (int)Lang.Languages.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     Description.text = Lang.EquipedBTNRU;
                 }
@@ -53,7 +53,7 @@ public class ShopArmorItem : UIElement {
             {
                 ByButton.SetActive(false);
                 SelectButton.SetActive(true);
-                if (Lang.Selected == (int)Lang.Languages.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     SelectButton.GetComponentInChildren<Text>().text = Lang.EquipBTNRU;
                 }
@@ -78,7 +78,7 @@ public class ShopArmorItem : UIElement {
             {
                 CrystalIMG.gameObject.SetActive(true);
             }
-            else if (armorItem.cur == Currency.Coins)
+            else if (armorItem.cur == Currency.Gold)
             {
                 CoinsIMG.gameObject.SetActive(true);
             }
@@ -86,7 +86,7 @@ public class ShopArmorItem : UIElement {
         else
         {
             NameField.text = Name;
-            if (Lang.Selected == (int)Lang.Languages.RU)
+            if (Lang.Selected == Language.RU)
             {
                 Description.text = Lang.NoneRU;
             }

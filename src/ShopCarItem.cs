@@ -27,7 +27,7 @@ public class ShopCarItem : UIElement {
             {
                 ByButton.SetActive(false);
                 SelectButton.SetActive(false);
-                if (Lang.Selected == (int)Lang.Languages.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     Description.text = Lang.EquipedBTNRU;
                 }
@@ -40,7 +40,7 @@ public class ShopCarItem : UIElement {
             {
                 ByButton.SetActive(false);
                 SelectButton.SetActive(true);
-                if (Lang.Selected == (int)Lang.Languages.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     SelectButton.GetComponentInChildren<Text>().text = Lang.EquipBTNRU;
                 }
@@ -66,7 +66,7 @@ public class ShopCarItem : UIElement {
             {
                 CrystalIMG.gameObject.SetActive(true);
             }
-            else if (car.CostCurrency == Currency.Coins)
+            else if (car.CostCurrency == Currency.Gold)
             {
                 CoinsIMG.gameObject.SetActive(true);
             }
@@ -80,7 +80,7 @@ public class ShopCarItem : UIElement {
             {
                 CrystalIMG.gameObject.SetActive(true);
             }
-            else if (Upgrade.cur == Currency.Coins)
+            else if (Upgrade.cur == Currency.Gold)
             {
                 CoinsIMG.gameObject.SetActive(true);
             }
@@ -88,7 +88,7 @@ public class ShopCarItem : UIElement {
         else
         {
             NameField.text = Name;
-            if (Lang.Selected == (int)Lang.Languages.RU)
+            if (Lang.Selected == Language.RU)
             {
                 Description.text = Lang.NoneRU;
             }

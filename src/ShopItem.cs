@@ -1,7 +1,5 @@
-using Valdavio;
 using UnityEngine;
 using UnityEngine.UI;
-using I2.Loc;
 
 /// <summary>
 /// Shop entry with three modes: a weapon (Wep set, no Upgrade, Name empty), an attachment or skin
@@ -43,7 +41,7 @@ public class ShopItem : UIElement
 			{
 				ByButton.SetActive(false);
 				SelectButton.SetActive(false);
-				if (Lang.Selected == Lang.ERU.RU)
+				if (Lang.Selected == Language.RU)
 				{
 					Description.text = Lang.EquipedBTNRU;
 				}
@@ -56,7 +54,7 @@ public class ShopItem : UIElement
 			{
 				ByButton.SetActive(false);
 				SelectButton.SetActive(true);
-				if (Lang.Selected == Lang.ERU.RU)
+				if (Lang.Selected == Language.RU)
 				{
 					SelectButton.GetComponentInChildren<Text>().text = Lang.EquipBTNRU;
 				}
@@ -73,7 +71,7 @@ public class ShopItem : UIElement
 			    (Upgrade && Upgrade.quality == Quality.Secret))
 			{
 				ByButton.SetActive(false);
-				if (Lang.Selected == Lang.ERU.RU)
+				if (Lang.Selected == Language.RU)
 				{
 					Description.text = Lang.CantBuyRU;
 				}
@@ -94,7 +92,7 @@ public class ShopItem : UIElement
 		if (quality && Upgrade && Name == string.Empty)
 		{
 			quality.text = Upgrade.quality.ToString();
-			if (Upgrade.quality == Quality.Alpha)
+			if (Upgrade.quality == Quality.Base)
 			{
 				quality.color = Color.green;
 			}
@@ -114,7 +112,7 @@ public class ShopItem : UIElement
 		else if (quality && Wep && !Upgrade && Name == string.Empty)
 		{
 			quality.text = Wep.quality.ToString();
-			if (Wep.quality == Quality.Alpha)
+			if (Wep.quality == Quality.Base)
 			{
 				quality.color = Color.green;
 			}
@@ -137,12 +135,12 @@ public class ShopItem : UIElement
 			NameField.text = Wep.displayName;
 			PriceField.text = Wep.cost.ToString();
 			icon.texture = Wep.icon;
-			// Only Crystals and GemsCurrency show an icon; any other currency shows none.
+			// Only Crystals and Gold show an icon; any other currency shows none.
 			if (Wep.cur == Currency.Crystals)
 			{
 				CrystalIMG.gameObject.SetActive(true);
 			}
-			else if (Wep.cur == Currency.GemsCurrency)
+			else if (Wep.cur == Currency.Gold)
 			{
 				CoinsIMG.gameObject.SetActive(true);
 			}
@@ -156,7 +154,7 @@ public class ShopItem : UIElement
 			{
 				CrystalIMG.gameObject.SetActive(true);
 			}
-			else if (Upgrade.cur == Currency.GemsCurrency)
+			else if (Upgrade.cur == Currency.Gold)
 			{
 				CoinsIMG.gameObject.SetActive(true);
 			}
@@ -164,7 +162,7 @@ public class ShopItem : UIElement
 		else
 		{
 			NameField.text = Name;
-			if (Lang.Selected == Lang.ERU.RU)
+			if (Lang.Selected == Language.RU)
 			{
 				Description.text = Lang.NoneRU;
 			}
@@ -182,7 +180,7 @@ public class ShopItem : UIElement
 			{
                 // Only Russian replaces the text; otherwise the label keeps the text it already
                 // has.
-                if (Lang.Selected == Lang.ERU.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     Sniper.text = Lang.SniperTextRU;
                 }

@@ -1,4 +1,3 @@
-using Valdavio;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -132,7 +131,7 @@ public class SkinShop : UIElement
             {
                 ByButton.SetActive(false);
                 SelectButton.SetActive(false);
-                if (Lang.Selected == Lang.ERU.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     Description.text = Lang.EquipedBTNRU;
                 }
@@ -145,7 +144,7 @@ public class SkinShop : UIElement
             {
                 ByButton.SetActive(false);
                 SelectButton.SetActive(true);
-                if (Lang.Selected == Lang.ERU.RU)
+                if (Lang.Selected == Language.RU)
                 {
                     SelectButton.GetComponentInChildren<Text>().text = Lang.EquipBTNRU;
                 }

@@ -71,7 +71,7 @@ public class WeaponShop : UIElement
         Instance = this;
         // Starts hidden; this also needs PlayerStats.Instance to exist already.
         ClosePanel();
-        if(Lang.Selected == Lang.LangEnum.ru)
+        if(Lang.Selected == Language.RU)
         {
             PrimaryButtonT.text = Lang.PrimaryWepRU;
         }
@@ -79,7 +79,7 @@ public class WeaponShop : UIElement
 
     public override void InitPanel()
     {
-        if (Lang.Selected == Lang.LangEnum.ru)
+        if (Lang.Selected == Language.RU)
         {
             ShopText.text = Lang.ShopRU;
         }
@@ -90,7 +90,7 @@ public class WeaponShop : UIElement
         WepShopPanel.SetActive(true);
         SelectWepPanel.SetActive(false);
         SelectUpgradePanel.SetActive(false);
-        if (Lang.Selected == Lang.LangEnum.ru)
+        if (Lang.Selected == Language.RU)
         {
             IncreaseAmmoPanel.GetComponentInChildren<Text>().text = Lang.IncreaseAmmoRU;
         }
@@ -208,7 +208,7 @@ public class WeaponShop : UIElement
     private void UpdateWepParam(wepItem selectedWep)
     {
     
-        if (Lang.Selected == Lang.LangEnum.ru)
+        if (Lang.Selected == Language.RU)
         {
             WepDescription.text = selectedWep.descriptionRU;
             // Stored accuracy is lower-is-better and is shown inverted. For example, 0.25 gives
@@ -546,7 +546,7 @@ public class WeaponShop : UIElement
             }
             else
             {
-                if (Lang.Selected == Lang.LangEnum.ru)
+                if (Lang.Selected == Language.RU)
                 {
                     InstantiateNoneUpgrade(Lang.BarrelRU, selectedWep, AttachType.barrel);
                 }
@@ -573,7 +573,7 @@ public class WeaponShop : UIElement
             }
             else
             {
-                if (Lang.Selected == Lang.LangEnum.ru)
+                if (Lang.Selected == Language.RU)
                 {
                     InstantiateNoneUpgrade(Lang.OpticRU, selectedWep, AttachType.sight);
                 }
@@ -600,7 +600,7 @@ public class WeaponShop : UIElement
             }
             else
             {
-                if (Lang.Selected == Lang.LangEnum.ru)
+                if (Lang.Selected == Language.RU)
                 {
                     InstantiateNoneUpgrade(Lang.GearRU, selectedWep, AttachType.gear);
                 }
@@ -628,7 +628,7 @@ public class WeaponShop : UIElement
             }
             else
             {
-                if (Lang.Selected == Lang.LangEnum.ru)
+                if (Lang.Selected == Language.RU)
                 {
                     InstantiateNoneUpgrade(Lang.MagazineRU, selectedWep, AttachType.magazine);
                 }
@@ -668,7 +668,7 @@ public class WeaponShop : UIElement
             }
             else
             {
-                if (Lang.Selected == Lang.LangEnum.ru)
+                if (Lang.Selected == Language.RU)
                 {
                     InstantiateNoneUpgrade(Lang.SkinRU, selectedWep, AttachType.skin);
                 }
@@ -752,7 +752,7 @@ public class WeaponShop : UIElement
         Addmagazines += Upgrade.magazines;
 
         //Панель Патчей текущего оружия
-        if (Lang.Selected == Lang.LangEnum.ru)
+        if (Lang.Selected == Language.RU)
         {
             WepDescription.text = selectedWep.descriptionRU;
         }
