@@ -51,6 +51,7 @@ namespace UnityEngine
         }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate<Object>(original, position, rotation);
 
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().Where(c => c).ToArray();
         public static T FindObjectOfType<T>() where T : Object => Engine.AllObjects().SelectMany(g => g.components).OfType<T>().FirstOrDefault(c => c && ((c as Component).gameObject.activeInHierarchy));
     }
 
