@@ -35,7 +35,7 @@ public class AwardsPanel : UIElement
             string awardName = award.GetComponent<Award>().NameAwardEN;
             GameObject row = Instantiate(AwardPrefab);
             row.transform.SetParent(Container.transform, false);
-            row.GetComponentInChildren<Text>().text = collected.Contains(awardName) ? awardName + " (collected)" : awardName;
+            row.GetComponentInChildren<Text>(true).text = collected.Contains(awardName) ? awardName + " (collected)" : awardName;
         }
     }
 

@@ -160,7 +160,11 @@ namespace UnityEngine
             Time.time += dt;
             List<Action> posted = nextFrame;
             nextFrame = new List<Action>();
-            foreach (Action a in posted) a();
+            foreach (Action a in posted)
+            {
+                try { a(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
 
             StartPending();
             while (fixedTime + Time.fixedDeltaTime <= Time.time)

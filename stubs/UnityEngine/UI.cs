@@ -33,6 +33,14 @@ namespace UnityEngine.Events
             foreach (PersistentCall c in persistentCalls.ToList())
             {
                 if (!c.target) continue;
+                try { Call(c, dynamicArg, hasDynamic); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            }
+        }
+
+        static void Call(PersistentCall c, object dynamicArg, bool hasDynamic)
+        {
+            {
                 var mi = c.target.GetType().GetMethods(Engine.Flags).Where(m => m.Name == c.method).OrderBy(m => m.GetParameters().Length).ToList();
                 var one = mi.FirstOrDefault(m => m.GetParameters().Length == 1);
                 var none = mi.FirstOrDefault(m => m.GetParameters().Length == 0);
@@ -41,6 +49,13 @@ namespace UnityEngine.Events
                 else if (none != null) none.Invoke(c.target, null);
                 else if (one != null && one.GetParameters()[0].IsOptional) one.Invoke(c.target, new[] { one.GetParameters()[0].DefaultValue });
             }
+        }
+
+        /// <summary>Like Unity, an exception in one listener is logged and the others still run.</summary>
+        protected static void Guard(Action a)
+        {
+            try { a(); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         static object Convert(object v, Type t)
@@ -61,7 +76,7 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             InvokePersistent(null, false);
-            foreach (UnityAction a in (listeners ?? new List<UnityAction>()).ToList()) a();
+            foreach (UnityAction a in (listeners ?? new List<UnityAction>()).ToList()) Guard(() => a());
         }
     }
 
@@ -74,7 +89,7 @@ namespace UnityEngine.Events
         public void Invoke(T arg)
         {
             InvokePersistent(arg, true);
-            foreach (UnityAction<T> a in (listeners ?? new List<UnityAction<T>>()).ToList()) a(arg);
+            foreach (UnityAction<T> a in (listeners ?? new List<UnityAction<T>>()).ToList()) Guard(() => a(arg));
         }
     }
 }
