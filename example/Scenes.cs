@@ -541,14 +541,14 @@ public class Scenes
             l.CaptionTXT = Child<Text>(l.transform, "CaptionTXT");
             l.FirstUsernameTXT = Child<Text>(l.FirstLogInW.transform, "FirstUsernameTXT");
             l.FirstLogInLogin = Child<InputField>(l.FirstLogInW.transform, "FirstLogInLogin");
-            l.NewUserFirstLoginB = Button(l.FirstLogInW.transform, "NewUserFirstLoginB", l, "NewUser");
             l.LogInW = Obj("LogInW", l.transform, false);
             l.UsernameTXT = Child<Text>(l.LogInW.transform, "UsernameTXT");
             l.LogInIF = Child<InputField>(l.LogInW.transform, "LogInIF");
             l.PasswTXT = Child<Text>(l.LogInW.transform, "PasswTXT");
             l.PasswIF = Child<InputField>(l.LogInW.transform, "PasswIF");
-            // The ENTER and CREATE buttons sit beside the windows, so their labels can be set
-            // while either window is hidden.
+            // The buttons sit beside the windows, as InitPanel labels them all while one window
+            // is hidden.
+            l.NewUserFirstLoginB = Button(l.transform, "NewUserFirstLoginB", l, "NewUser");
             l.ExistuserB = Button(l.transform, "ExistuserB", l, "LogInExist");
             l.NewUserB = Button(l.transform, "NewUserB", l, "NewUser");
             Wire(l.FirstLogInLogin.onEndEdit, l, "UpdateLogin");

@@ -89,7 +89,6 @@ namespace UnityEngine
     /// <summary>Fetches with HttpClient at once (so HTTP_PROXY applies); error is null on 2xx.</summary>
     public class WWW
     {
-        static readonly System.Net.Http.HttpClient client = new System.Net.Http.HttpClient { Timeout = System.TimeSpan.FromSeconds(5) };
         public string url { get; }
         public string text { get; } = "";
         public string error { get; }
@@ -98,6 +97,9 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
+            string proxy = System.Environment.GetEnvironmentVariable("HTTP_PROXY") ?? System.Environment.GetEnvironmentVariable("http_proxy");
+            var handler = new System.Net.Http.HttpClientHandler { UseProxy = proxy != null, Proxy = proxy == null ? null : new System.Net.WebProxy(proxy) };
+            using var client = new System.Net.Http.HttpClient(handler) { Timeout = System.TimeSpan.FromSeconds(5) };
             try
             {
                 var r = client.GetAsync(url).GetAwaiter().GetResult();

@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>The stand-in server, started once in this process, and players that use it.</summary>
+static class World
+{
+    static StandIn.Server server;
+    public static StandIn.Server Server => server ??= new StandIn.Server(0, Temp());
+
+    public static string Temp() => Directory.CreateTempSubdirectory("game").FullName;
+
+    public static Host Client(string folder = null, StandIn.Server on = null) => new Host(folder ?? Temp(), (on ?? Server).Url);
+
+    public static string NewName() => "u" + Guid.NewGuid().ToString("N").Substring(0, 12);
+
+    /// <summary>A first run that creates the account name.</summary>
+    public static Host Register(string name, out string folder)
+    {
+        folder = Temp();
+        Host host = Client(folder);
+        host.Do("set LogIn.FirstLogInLogin " + name);
+        host.Do("click CREATE");
+        return host;
+    }
+
+    /// <summary>A registered player restarted, so the saved account logs in and loads its balance.</summary>
+    public static Host Player(out string name, out string folder)
+    {
+        name = NewName();
+        Register(name, out folder);
+        return Client(folder);
+    }
+}
