@@ -19,7 +19,7 @@ public class Host
     /// <summary>A fresh player: its PlayerPrefs in dataFolder, talking to the server at serverUrl.</summary>
     public Host(string dataFolder, string serverUrl)
     {
-        PhotonNetwork.Disconnect();
+        PhotonNetwork.ResetClient();
         foreach (GameObject root in Engine.Roots) UnityEngine.Object.DestroyImmediate(root);
         Engine.Reset();
         Lang.Selected = Language.EN;
@@ -177,17 +177,23 @@ public class Host
     {
         if (!g.activeInHierarchy) return;
         string shown = null;
-        if (g.GetComponent<Button>() is Button b && b) shown = "[" + Label(g) + "]" + (b.interactable ? "" : " (off)");
+        Text label = null;
+        if (g.GetComponent<Button>() is Button b && b)
+        {
+            label = g.GetComponentInChildren<Text>();
+            shown = "[" + Label(g) + "]" + (b.interactable ? "" : " (off)");
+        }
         else if (g.GetComponent<InputField>() is InputField i && i) shown = "input: " + i.text;
         else if (g.GetComponent<Toggle>() is Toggle t && t) shown = "toggle: " + (t.isOn ? "on" : "off");
         else if (g.GetComponent<Slider>() is Slider s && s) shown = "slider: " + s.value.ToString("0.##", CultureInfo.InvariantCulture);
         else if (g.GetComponent<Dropdown>() is Dropdown d && d) shown = "dropdown: " + (d.options.Count > 0 ? d.options[d.value].text : "");
-        else if (g.GetComponent<Text>() is Text x && x && x.text != "" && !(g.transform.parent && g.transform.parent.GetComponent<Button>())) shown = x.text.Replace("\n", " / ");
-        else if (g.GetComponent<Image>() is Image im && im && im.fillAmount < 1f) shown = "fill " + im.fillAmount.ToString("0.##", CultureInfo.InvariantCulture);
+        else if (g.GetComponent<Text>() is Text x && x && x.text != "") shown = x.text.Replace("\n", " / ") + (x.color == Color.white ? "" : " (" + x.color + ")");
+        else if (g.GetComponent<Image>() is Image im && im) shown = "fill " + im.fillAmount.ToString("0.##", CultureInfo.InvariantCulture);
         else if (g.GetComponent<RawImage>() is RawImage r && r && r.texture) shown = "<" + r.texture.name + ">";
         if (shown != null) sb.AppendLine(new string(' ', depth * 2) + g.name + ": " + shown);
-        if (g.GetComponent<Button>() || g.GetComponent<InputField>() || g.GetComponent<Dropdown>()) return;
-        foreach (Transform child in g.transform) Dump(child.gameObject, shown != null ? depth + 1 : depth, sb);
+        if (g.GetComponent<InputField>() || g.GetComponent<Dropdown>()) return;
+        foreach (Transform child in g.transform)
+            if (!label || child.gameObject != label.gameObject) Dump(child.gameObject, shown != null ? depth + 1 : depth, sb);
     }
 
     public static void Main()

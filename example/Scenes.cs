@@ -210,8 +210,8 @@ public class Scenes
         guns = new[]
         {
             Gun("rifle", ClassWeapoon.Infantry, Quality.Base, 0, Currency.Gold, false, 0.25f, 0.1f, 300, 30, 45, 30, 4, attachments, new[] { rifleGold }),
-            Gun("sniper", ClassWeapoon.Infantry, Quality.Prof, 10, Currency.Crystals, true, 0.05f, 0.8f, 800, 80, 120, 5, 5, attachments.Where(a => a.name != "grip").ToArray(), new[] { sniperIce }),
-            Gun("shotgun", ClassWeapoon.Infantry, Quality.Base, 700, Currency.Gold, false, 0.5f, 0.5f, 100, 40, 90, 8, 5, new GameObject[0], new skinItem[0]),
+            Gun("sniper", ClassWeapoon.Infantry, Quality.Prof, 5, Currency.Crystals, true, 0.05f, 0.8f, 800, 80, 120, 5, 5, attachments.Where(a => a.name != "grip").ToArray(), new[] { sniperIce }),
+            Gun("shotgun", ClassWeapoon.Infantry, Quality.Base, 300, Currency.Gold, false, 0.5f, 0.5f, 100, 40, 90, 8, 5, new GameObject[0], new skinItem[0]),
             Gun("goldgun", ClassWeapoon.Infantry, Quality.Secret, 999, Currency.Crystals, false, 0.1f, 0.1f, 400, 60, 90, 40, 6, new GameObject[0], new skinItem[0]),
             Gun("glock", ClassWeapoon.Secondary, Quality.Base, 0, Currency.Gold, false, 0.3f, 0.3f, 100, 15, 25, 12, 3, attachments.Where(a => a.name == "silencer").ToArray(), new[] { glockRed }),
             Gun("deagle", ClassWeapoon.Secondary, Quality.Prof, 250, Currency.Gold, false, 0.2f, 0.5f, 150, 35, 60, 7, 4, new GameObject[0], new skinItem[0]),
@@ -323,7 +323,7 @@ public class Scenes
             l.EnterPasswPanel = Obj("EnterPasswPanel", l.transform);
             Child<Text>(l.EnterPasswPanel.transform, "Caption", "Closed room. Enter password");
             Child<InputField>(l.EnterPasswPanel.transform, "RoomPassword");
-            Child<Button>(l.EnterPasswPanel.transform, "ENTER", "ENTER");
+            Child<Button>(l.EnterPasswPanel.transform, "JOIN", "JOIN");
         });
 
         Make<TappxManagerUnity>("Ads", null);
@@ -464,7 +464,7 @@ public class Scenes
             l.FBGroupPanel = Button(l.transform, "FB group", l, "OpenFB").gameObject;
         });
 
-        Make<GlobalModePanel>("GlobalModePanel", null, g =>
+        GlobalModePanel modes = Make<GlobalModePanel>("GlobalModePanel", null, g =>
         {
             g.SelectModePanel = Obj("SelectModePanel", g.transform);
             g.GlobalMode = Child<Dropdown>(g.SelectModePanel.transform, "GlobalMode");
@@ -498,6 +498,7 @@ public class Scenes
             s.NextList = Button(s.ServPanel.transform, "Next rooms", s, "ChooseNextList").gameObject;
             s.PrevList = Button(s.ServPanel.transform, "Prev rooms", s, "ChoosePrevList").gameObject;
             s.RoomsListContainer = Obj("RoomsListContainer", s.ServPanel.transform);
+            s.GlobalRoomsListContainer = Obj("GlobalRoomsListContainer", modes.SelectModePanel.transform);
             GameObject line = Prefab("RoomLine");
             RoomUI room = line.AddComponent<RoomUI>();
             Fill(room);
@@ -548,9 +549,9 @@ public class Scenes
             l.PasswIF = Child<InputField>(l.LogInW.transform, "PasswIF");
             // The buttons sit beside the windows, as InitPanel labels them all while one window
             // is hidden.
-            l.NewUserFirstLoginB = Button(l.transform, "NewUserFirstLoginB", l, "NewUser");
-            l.ExistuserB = Button(l.transform, "ExistuserB", l, "LogInExist");
-            l.NewUserB = Button(l.transform, "NewUserB", l, "NewUser");
+            l.NewUserFirstLoginB = Button(l.transform, "CREATE", l, "NewUser");
+            l.ExistuserB = Button(l.transform, "ENTER", l, "LogInExist");
+            l.NewUserB = Button(l.transform, "CREATE", l, "NewUser");
             Wire(l.FirstLogInLogin.onEndEdit, l, "UpdateLogin");
             Wire(l.LogInIF.onEndEdit, l, "UpdateLoginPassw");
             Wire(l.PasswIF.onEndEdit, l, "UpdateLoginPassw");

@@ -27,6 +27,16 @@ static class World
         return host;
     }
 
+    /// <summary>Another client (a fresh data folder) logs in with name and password.</summary>
+    public static Host LogIn(string name, string password, StandIn.Server on = null)
+    {
+        Host host = Client(null, on);
+        host.Do("set LogIn.LogInIF " + name);
+        host.Do("set LogIn.PasswIF " + password);
+        host.Do("click ENTER");
+        return host;
+    }
+
     /// <summary>A registered player restarted, so the saved account logs in and loads its balance.</summary>
     public static Host Player(out string name, out string folder)
     {

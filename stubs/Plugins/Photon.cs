@@ -160,6 +160,15 @@ public static class PhotonNetwork
         player.score = (int)n["players"].AsArray().First(p => (int)p["id"] == player.ID)["score"];
     }
 
+    /// <summary>A new client process: not connected, no room, a new player (the host's start).</summary>
+    public static void ResetClient()
+    {
+        connectionState = ConnectionState.Disconnected;
+        room = null;
+        players = new PhotonPlayer[0];
+        player = new PhotonPlayer { ID = new System.Random().Next(1, int.MaxValue), NickName = "" };
+    }
+
     public static bool ConnectUsingSettings(string gameVersion)
     {
         connectionState = ConnectionState.Connecting;
