@@ -91,7 +91,7 @@ public class Host
             room.OnPointerClick(new PointerEventData());
             return "";
         }
-        return GUI.Click(label) ? "" : "no button " + label;
+        return GUI.Click(label, index) ? "" : "no button " + label;
     }
 
     static Type GameType(string name) => typeof(Lobby).Assembly.GetType(name) ?? typeof(TouchController).Assembly.GetType(name);
@@ -152,10 +152,15 @@ public class Host
 
     static string Collide(string rest)
     {
-        string[] names = rest.Split(' ');
-        GameObject a = Active().FirstOrDefault(g => g.name == names[0]);
-        GameObject b = Active().FirstOrDefault(g => g.name == names[1]);
-        if (!a || !b) return "no object " + (a ? names[1] : names[0]);
+        // Names may hold spaces: the first split that names two objects is taken.
+        string[] words = rest.Split(' ');
+        GameObject a = null, b = null;
+        for (int i = 1; i < words.Length && !(a && b); i++)
+        {
+            a = Active().FirstOrDefault(g => g.name == string.Join(" ", words.Take(i)));
+            b = Active().FirstOrDefault(g => g.name == string.Join(" ", words.Skip(i)));
+        }
+        if (!a || !b) return "no objects " + rest;
         foreach (string message in new[] { "OnCollisionEnter", "OnCollisionStay" })
         {
             Engine.Send(a, message, new Collision(b));

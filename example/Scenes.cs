@@ -315,7 +315,7 @@ public class Scenes
             spin.TicTacIndicator = (RectTransform)Obj("TicTacIndicator", busy.transform).transform;
             busy.SetActive(true);
             l.BusyPanel = busy;
-            l.LoadingPanel = Obj("LoadingPanel", l.transform);
+            l.LoadingPanel = Obj("LoadingPanel", l.transform, false);
             Child<Text>(l.LoadingPanel.transform, "LoadingText", "Loading...");
             l.ErrorPanelGO = Obj("ErrorPanel", l.transform);
             Child<Text>(l.ErrorPanelGO.transform, "ErrorText");

@@ -42,8 +42,7 @@ public class LobbyTests
     [Fact]
     public void CreateAccountRefusesBadCharactersAndTakenNames()
     {
-        string name = World.NewName();
-        World.Register(name, out _);
+        World.Player(out string name, out _);
 
         Host host = World.Client();
         host.Do("set LogIn.FirstLogInLogin bad name");
@@ -59,8 +58,7 @@ public class LobbyTests
     [Fact]
     public void LogInWithExistingNameLoadsProfileAndWrongPasswordIsRefused()
     {
-        string name = World.NewName();
-        Host first = World.Register(name, out _);
+        Host first = World.Player(out string name, out _);
         string password = PlayerPrefs.GetString("passw");
         PlayerPrefs.SetInt("xp", 60);
         PFab.Instance.SavePlayerStats();

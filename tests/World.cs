@@ -17,16 +17,6 @@ static class World
 
     public static string NewName() => "u" + Guid.NewGuid().ToString("N").Substring(0, 12);
 
-    /// <summary>A first run that creates the account name.</summary>
-    public static Host Register(string name, out string folder)
-    {
-        folder = Temp();
-        Host host = Client(folder);
-        host.Do("set LogIn.FirstLogInLogin " + name);
-        host.Do("click CREATE");
-        return host;
-    }
-
     /// <summary>Another client (a fresh data folder) logs in with name and password.</summary>
     public static Host LogIn(string name, string password, StandIn.Server on = null)
     {
@@ -38,10 +28,13 @@ static class World
     }
 
     /// <summary>A registered player restarted, so the saved account logs in and loads its balance.</summary>
-    public static Host Player(out string name, out string folder)
+    public static Host Player(out string name, out string folder, StandIn.Server on = null)
     {
         name = NewName();
-        Register(name, out folder);
-        return Client(folder);
+        folder = Temp();
+        Host host = Client(folder, on);
+        host.Do("set LogIn.FirstLogInLogin " + name);
+        host.Do("click CREATE");
+        return Client(folder, on);
     }
 }

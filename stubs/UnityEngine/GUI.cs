@@ -28,18 +28,19 @@ namespace UnityEngine
         /// <summary>What OnGUI drew in the last frame: labels, buttons and textures.</summary>
         public static List<string> Drawn { get; private set; } = new List<string>();
         static string click;
+        static int clickIndex, seen;
         static bool clickUsed;
 
-        /// <summary>The host asks for the IMGUI button with this label to be clicked next frame.</summary>
-        public static bool Click(string label)
+        /// <summary>The host asks for the Nth IMGUI button with this label to be clicked next frame.</summary>
+        public static bool Click(string label, int index = 1)
         {
-            if (!Drawn.Contains("[" + label + "]")) return false;
-            click = label; clickUsed = false;
+            if (Drawn.Count(d => d == "[" + label + "]") < index) return false;
+            click = label; clickIndex = index; clickUsed = false;
             return true;
         }
 
         internal static void Reset() { Drawn = new List<string>(); drawing = new List<string>(); click = null; }
-        internal static void BeginFrame() { drawing = new List<string>(); color = Color.white; }
+        internal static void BeginFrame() { drawing = new List<string>(); color = Color.white; seen = 0; }
         internal static void EndFrame()
         {
             Drawn = drawing;
@@ -49,7 +50,7 @@ namespace UnityEngine
         internal static bool Pressed(string label)
         {
             Record("[" + label + "]");
-            if (click != null && click == label && !clickUsed) { clickUsed = true; return true; }
+            if (click != null && click == label && !clickUsed && ++seen == clickIndex) { clickUsed = true; return true; }
             return false;
         }
 
