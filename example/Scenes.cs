@@ -242,7 +242,7 @@ public class Scenes
             c.Life = life; c.RepairCost = repair; c.RepairCurrency = repairCur; c.AllAwalAttachments = upgrades;
             CarWep w = c.gameObject.AddComponent<CarWep>(); w.clipSize = 50; w.ammo = 50;
         });
-        cars = new[] { Car("jeep", 0, Currency.Gold, 100, 20, Currency.Gold), Car("tank", 12, Currency.Crystals, 300, 2, Currency.Crystals) };
+        cars = new[] { Car("jeep", 0, Currency.Gold, 100, 20, Currency.Gold), Car("tank", 5, Currency.Crystals, 300, 2, Currency.Crystals) };
 
         GameModes[] allModes = (GameModes[])Enum.GetValues(typeof(GameModes));
         maps = new[] { "Desert", "City" }.Select(n => Item<mapItem>("Map" + n, m =>
@@ -408,7 +408,8 @@ public class Scenes
             c.PrizeCaseWindow = Obj("PrizeCaseWindow", c.transform);
             c.PrizeCaseCaption = Child<Text>(c.PrizeCaseWindow.transform, "PrizeCaseCaption", "PRIZE: ");
             c.PrizeCaseDescription = Child<Text>(c.PrizeCaseWindow.transform, "PrizeCaseDescription");
-            c.PrizeCaseContainer = Obj("PrizeCaseContainer", c.PrizeCaseWindow.transform);
+            // The prizes are made before the prize window shows, so their list sits in the case window.
+            c.PrizeCaseContainer = Obj("PrizeCaseContainer", c.CaseWindow.transform);
             Button(c.PrizeCaseWindow.transform, "Take prize", c, "ClosePrizeCase");
             GameObject prize = Prefab("Prize");
             Child<RawImage>(prize.transform, "PrizeIcon");
