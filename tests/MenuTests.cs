@@ -176,4 +176,79 @@ public class MenuTests
         Assert.Equal(4, PlayerPrefs.GetInt("GFX"));
         Assert.Equal(0, PlayerPrefs.GetInt("music"));
     }
+
+    [Fact]
+    public void ProfileComesBackTheSameOnAnotherClient()
+    {
+        Host host = World.Player(out string name, out _);
+        string password = PlayerPrefs.GetString("passw");
+        host.Do("click ARMOR");
+        host.Do("click Choose Helmet");
+        host.Do("click Helmet1");
+        host.Do("click Buy");
+        host.Do("click SHOP");
+        host.Do("click Barrel");
+        host.Do("click SILENCER");
+        host.Do("click Buy");
+        PlayerPrefs.SetString("First Blood", "First Blood");
+        PlayerPrefs.SetInt("xp", 77);
+        PFab.Instance.SavePlayerStats();
+        host.Run(3);
+        string[] keys = { "Helmet1owns", "InfantryHelmet", "riflesilencer", "riflebarrel", "Infantrywep", "rifleowns", "Infantrycar", "jeepowns", "xp", "cash", "InfantrySkin" };
+        string Snapshot() => string.Join(",", keys.Select(k => PlayerPrefs.GetString(k) + PlayerPrefs.GetInt(k)));
+        string before = Snapshot();
+
+        host = World.LogIn(name, password);
+        Assert.Equal(before, Snapshot());
+        host.Do("click AWARDS");
+        string screen = host.Show();
+        Assert.Contains("AwardName: First Blood (collected)", screen);
+        Assert.Contains("AwardName: Sharpshooter\n", screen);
+        host.Do("click Close awards");
+        Assert.DoesNotContain("AwardName", host.Show());
+    }
+
+    [Fact]
+    public void FeedbackPromptFromTheFourthRankUntilAnswered()
+    {
+        Host host = World.Player(out _, out string folder);
+        Assert.DoesNotContain("Do you like the game?", host.Show());
+        PlayerPrefs.SetInt("xp", 400);
+        PFab.Instance.SavePlayerStats();
+        host.Run(3);
+        host = World.Client(folder);
+        Assert.Contains("LikeGameT: Do you like the game?", host.Show());
+        host.Do("click Like: yes");
+        host.Do("click Store: yes");
+        Assert.Equal(1, PlayerPrefs.GetInt("Feedback"));
+        Assert.Contains("market://details?id=com.example.app", Application.OpenedURLs);
+        Assert.DoesNotContain("LikeGameT", host.Show());
+        PFab.Instance.SavePlayerStats();
+        host.Run(3);
+        Assert.DoesNotContain("LikeGameT", World.Client(folder).Show());
+
+        PlayerPrefs.SetInt("Feedback", 0);
+        PFab.Instance.SavePlayerStats();
+        host.Run(3);
+        host = World.Client(folder);
+        host.Do("click Like: no");
+        host.Do("click Group: yes");
+        Assert.Equal(1, PlayerPrefs.GetInt("Feedback"));
+        Assert.Contains("https://www.facebook.com/groups/000000000000000/", Application.OpenedURLs);
+    }
+
+    [Fact]
+    public void ChatAndAddMoneyPanelsOpenAndClose()
+    {
+        Host host = World.Player(out _, out _);
+        host.Do("click CHAT");
+        Assert.Contains("StatusText: NotConnected", host.Show());
+        host.Do("click Close chat");
+        Assert.DoesNotContain("StatusText", host.Show());
+        host.Do("click CASES");
+        host.Do("click Case X10");
+        Assert.Contains("AddMoneyText: Not enough money", host.Show());
+        host.Do("click Close add money");
+        Assert.DoesNotContain("AddMoneyText", host.Show());
+    }
 }
