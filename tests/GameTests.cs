@@ -264,4 +264,18 @@ public class HudTests
         host.Run(0.5f);
         Assert.NotEqual(before, tic.eulerAngles);
     }
+
+    [Fact]
+    public void KillStreaksPlayTheirClipsFromTheSecondKill()
+    {
+        Host host = InMatch(out _, out _, out _);
+        AudioSource speaker = PlayerGUI.Instance.GetComponent<AudioSource>();
+        for (int kill = 0; kill < 3; kill++)
+        {
+            PlayerGUI.Instance.gotKill(PhotonNetwork.playerName);
+            host.Run(0.1f);
+        }
+        Assert.Equal(new[] { "doubleKill", "tripleKill" }, speaker.OneShots.Select(c => c.name));
+        Assert.Equal(3, PlayerPrefs.GetInt("kills"));
+    }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -53,6 +54,16 @@ public class LobbyTests
         host.Do("set LogIn.FirstLogInLogin " + name);
         host.Do("click CREATE");
         Assert.Contains("ErrorText: Username not available", host.Show());
+
+        Environment.SetEnvironmentVariable("LANG", "ru_RU.UTF-8");
+        try
+        {
+            host = World.Client();
+            host.Do("set LogIn.FirstLogInLogin ab");
+            host.Do("click CREATE");
+            Assert.Contains("ErrorText: Недопустимое имя. Выберите другое (Допустимы символы только латинского алфавита)", host.Show());
+        }
+        finally { Environment.SetEnvironmentVariable("LANG", null); }
     }
 
     [Fact]

@@ -40,6 +40,7 @@ public class ShopTests
         Assert.Equal("shotgun", PlayerPrefs.GetString("Infantrywep"));
         host.Do("click SHOTGUN");
         host.Do("click SNIPER");
+        Assert.Contains("DamageMinIMG: fill 0.32", host.Show());
         host.Do("click Buy");
         Assert.Equal(0, PlayerPrefs.GetInt("crystals"));
         Assert.Equal("sniper", PlayerPrefs.GetString("Infantrywep"));
@@ -146,11 +147,11 @@ public class ShopTests
     public void CasesChargeCrystalsAndGrantPrizes()
     {
         Host host = World.Player(out _, out _);
-        PlayerPrefs.SetInt("xp", 30);
+        PlayerPrefs.SetInt("xp", 300);
         host.Do("click CASES");
         host.Do("click Case X5");
         Assert.Equal(0, PlayerPrefs.GetInt("crystals"));
-        Assert.InRange(PlayerPrefs.GetInt("xp"), 50, 229);
+        Assert.InRange(PlayerPrefs.GetInt("xp"), 320, 499);
         Assert.Contains("PrizeCaseDescription: ", host.Show());
         Assert.True(PlayerPrefs.GetInt("cash") > 500);
         Assert.True(new[] { "camo", "tiger" }.Any(s => PlayerPrefs.GetInt("rifle" + s) == 1));
@@ -158,5 +159,30 @@ public class ShopTests
         host.Do("click CASES");
         host.Do("click Case X5");
         Assert.Contains("AddMoneyText: Not enough money", host.Show());
+    }
+
+    [Fact]
+    public void BigCaseTiersAddXpCashWeaponsAndCrystals()
+    {
+        Host host = World.Player(out string name, out _);
+        string password = PlayerPrefs.GetString("passw");
+        PFab.Instance.AddIronCrystal(600);
+        host.Run(1);
+        PlayerPrefs.SetInt("xp", 300);
+        host.Do("click CASES");
+        host.Do("click Case X100");
+        Assert.Equal(505, PlayerPrefs.GetInt("crystals"));
+        Assert.InRange(PlayerPrefs.GetInt("xp"), 800, 2299);
+        Assert.InRange(PlayerPrefs.GetInt("cash"), 5500, 10499);
+        Assert.True(PlayerPrefs.GetInt("sniperowns") == 1 || PlayerPrefs.GetInt("shotgunowns") == 1);
+        int xp = PlayerPrefs.GetInt("xp");
+        host.Do("click Take prize");
+        host.Do("click CASES");
+        host.Do("click Case X500");
+        Assert.InRange(PlayerPrefs.GetInt("crystals"), 205, 405);
+        Assert.InRange(PlayerPrefs.GetInt("xp"), xp + 5000, xp + 49999);
+        int crystals = PlayerPrefs.GetInt("crystals");
+        World.LogIn(name, password);
+        Assert.Equal(crystals, PlayerPrefs.GetInt("crystals"));
     }
 }

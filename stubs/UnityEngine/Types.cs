@@ -131,7 +131,9 @@ namespace UnityEngine
         void Awake() { if (playOnAwake && clip) isPlaying = true; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip c) { }
+        /// <summary>The clips played one-shot, as the speakers would have sounded them.</summary>
+        public readonly List<AudioClip> OneShots = new List<AudioClip>();
+        public void PlayOneShot(AudioClip c) => OneShots.Add(c);
     }
 
     public static class AudioListener { public static float volume = 1f; }
