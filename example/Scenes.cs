@@ -502,6 +502,7 @@ public class Scenes
             s.GlobalRoomsListContainer = Obj("GlobalRoomsListContainer", modes.SelectModePanel.transform);
             GameObject line = Prefab("RoomLine");
             RoomUI room = line.AddComponent<RoomUI>();
+            room.LockRoom = Child<Text>(line.transform, "LockRoom", "LOCKED").gameObject;
             Fill(room);
             s.ListLinePrefab = line;
         }, "ServPanel");

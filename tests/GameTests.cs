@@ -77,6 +77,7 @@ public class GameTests
         Assert.Contains("MapNameText: Desert", screen);
         Assert.Contains("PlayersText: 1/2", screen);
         Assert.Contains("ModeText: Deathmatch", screen);
+        Assert.Single(screen.Split('\n'), l => l.Contains("LockRoom: LOCKED"));
         host.Do("click Full");
         Assert.Contains("ErrorText: Max Players in room!", host.Show());
         host.Do("click OK");

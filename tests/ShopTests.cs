@@ -154,7 +154,7 @@ public class ShopTests
         Assert.InRange(PlayerPrefs.GetInt("xp"), 320, 499);
         Assert.Contains("PrizeCaseDescription: ", host.Show());
         Assert.True(PlayerPrefs.GetInt("cash") > 500);
-        Assert.True(new[] { "camo", "tiger" }.Any(s => PlayerPrefs.GetInt("rifle" + s) == 1));
+        Assert.Contains(new[] { "camo", "tiger" }, s => PlayerPrefs.GetInt("rifle" + s) == 1);
         host.Do("click Take prize");
         host.Do("click CASES");
         host.Do("click Case X5");

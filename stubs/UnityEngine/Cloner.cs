@@ -19,7 +19,7 @@ namespace UnityEngine
             var list = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 list.AddRange(t.GetFields(Engine.Flags | BindingFlags.DeclaredOnly).Where(x =>
-                    !x.IsInitOnly && !x.IsNotSerialized && (x.IsPublic || x.IsDefined(typeof(SerializeField))) && Serializable(x.FieldType)));
+                    !x.IsInitOnly && !x.IsDefined(typeof(NonSerializedAttribute)) && (x.IsPublic || x.IsDefined(typeof(SerializeField))) && Serializable(x.FieldType)));
             return cache[type] = list.ToArray();
         }
 
