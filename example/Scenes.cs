@@ -280,16 +280,12 @@ public class Scenes
     {
         GameObject row = Prefab(name);
         T item = row.AddComponent<T>();
-        Obj("NameField", row.transform).AddComponent<Text>();
-        Button rowButton = row.AddComponent<Button>();
-        rowButton.onClick.AddPersistent(item, "PreviewThisItem");
-        foreach (string f in new[] { "PriceField", "Description", "Sniper", "quality" })
-            item.GetType().GetField(f)?.SetValue(item, Obj(f, row.transform).AddComponent<Text>());
-        GameObject buy = Button(row.transform, "Buy", item, "BuyThisItem").gameObject;
-        GameObject select = Button(row.transform, "Equip", item, "SelectThisItem").gameObject;
-        item.GetType().GetField("ByButton").SetValue(item, buy);
-        item.GetType().GetField("SelectButton").SetValue(item, select);
-        item.GetType().GetField("NameField").SetValue(item, row.transform.Find("NameField").GetComponent<Text>());
+        // The name comes first, so it is the label of the row's own button.
+        foreach (string f in new[] { "NameField", "PriceField", "Description", "Sniper", "quality" })
+            item.GetType().GetField(f)?.SetValue(item, Child<Text>(row.transform, f));
+        row.AddComponent<Button>().onClick.AddPersistent(item, "PreviewThisItem");
+        item.GetType().GetField("ByButton").SetValue(item, Button(row.transform, "Buy", item, "BuyThisItem").gameObject);
+        item.GetType().GetField("SelectButton").SetValue(item, Button(row.transform, "Equip", item, "SelectThisItem").gameObject);
         setup(item);
         Fill(item);
         if (item.GetType().GetField("Sniper")?.GetValue(item) is Text sniper) sniper.gameObject.SetActive(false);

@@ -40,15 +40,13 @@ namespace UnityEngine.Events
 
         static void Call(PersistentCall c, object dynamicArg, bool hasDynamic)
         {
-            {
-                var mi = c.target.GetType().GetMethods(Engine.Flags).Where(m => m.Name == c.method).OrderBy(m => m.GetParameters().Length).ToList();
-                var one = mi.FirstOrDefault(m => m.GetParameters().Length == 1);
-                var none = mi.FirstOrDefault(m => m.GetParameters().Length == 0);
-                if (c.hasArg && one != null) one.Invoke(c.target, new[] { Convert(c.objectArg ?? (object)c.stringArg, one.GetParameters()[0].ParameterType) });
-                else if (hasDynamic && one != null && !c.hasArg) one.Invoke(c.target, new[] { Convert(dynamicArg, one.GetParameters()[0].ParameterType) });
-                else if (none != null) none.Invoke(c.target, null);
-                else if (one != null && one.GetParameters()[0].IsOptional) one.Invoke(c.target, new[] { one.GetParameters()[0].DefaultValue });
-            }
+            var methods = c.target.GetType().GetMethods(Engine.Flags).Where(m => m.Name == c.method).ToList();
+            var one = methods.FirstOrDefault(m => m.GetParameters().Length == 1);
+            var none = methods.FirstOrDefault(m => m.GetParameters().Length == 0);
+            if (c.hasArg && one != null) one.Invoke(c.target, new[] { Convert(c.objectArg ?? (object)c.stringArg, one.GetParameters()[0].ParameterType) });
+            else if (hasDynamic && one != null) one.Invoke(c.target, new[] { Convert(dynamicArg, one.GetParameters()[0].ParameterType) });
+            else if (none != null) none.Invoke(c.target, null);
+            else if (one != null && one.GetParameters()[0].IsOptional) one.Invoke(c.target, new[] { one.GetParameters()[0].DefaultValue });
         }
 
         /// <summary>Like Unity, an exception in one listener is logged and the others still run.</summary>
