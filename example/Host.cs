@@ -24,7 +24,6 @@ public class Host
         Engine.Reset();
         Lang.Selected = Language.EN;
         Application.OpenedURLs.Clear();
-        Debug.Errors.Clear();
         PlayerPrefs.Folder = dataFolder;
         PlayFabSettings.ServerUrl = serverUrl;
         Environment.SetEnvironmentVariable("HTTP_PROXY", serverUrl);

@@ -81,7 +81,6 @@ namespace UnityEngine
                 mb.awoken = true;
                 behaviours.Add(mb);
                 Call(mb, "Awake");
-                if (mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
             }
         }
 
@@ -115,8 +114,6 @@ namespace UnityEngine
             Advance(r);
             return r.handle;
         }
-        internal static void StopCoroutine(Coroutine c) { foreach (Routine r in routines.Where(x => x.handle == c)) r.handle.done = true; }
-        internal static void StopCoroutines(MonoBehaviour m) { foreach (Routine r in routines.Where(x => x.owner == m)) r.handle.done = true; }
 
         static void Advance(Routine r)
         {
@@ -150,7 +147,6 @@ namespace UnityEngine
         internal static void AddInvoke(MonoBehaviour m, string method, float time, float repeat) =>
             invokes.Add(new Invocation { owner = m, method = method, due = Time.time + time, repeat = repeat });
         internal static void CancelInvoke(MonoBehaviour m, string method) => invokes.RemoveAll(i => i.owner == m && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour m, string method) => invokes.Any(i => i.owner == m && i.method == method);
 
         /// <summary>One frame of the player loop, dt seconds long.</summary>
         public static void Frame(float dt)

@@ -60,7 +60,6 @@ namespace UnityEngine
         public static bool Button(Rect r, string text, GUIStyle style) => Pressed(text);
         public static void Label(Rect r, Texture t, GUIStyle style) => Record("<texture " + (t ? t.name : "none") + ">");
         public static void DrawTexture(Rect r, Texture t) => Record("<texture " + (t ? t.name : "none") + ">");
-        public static void Box(Rect r, string text) => Record(text);
     }
 
     public static class GUILayout
@@ -72,7 +71,6 @@ namespace UnityEngine
         public static bool Button(string text, params GUILayoutOption[] o) => GUI.Pressed(text);
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] o) => GUI.Pressed(text);
         public static void BeginArea(Rect r) { }
-        public static void BeginArea(Rect r, string text) => GUI.Record(text);
         public static void EndArea() { }
         public static void BeginHorizontal(params GUILayoutOption[] o) { }
         public static void BeginHorizontal(string style, params GUILayoutOption[] o) { }
@@ -82,9 +80,6 @@ namespace UnityEngine
         public static void EndVertical() { }
         public static Vector2 BeginScrollView(Vector2 v, params GUILayoutOption[] o) => v;
         public static void EndScrollView() { }
-        public static void Space(float s) { }
-        public static void FlexibleSpace() { }
-        public static void Box(string text, params GUILayoutOption[] o) => GUI.Record(text);
     }
 
     /// <summary>Fetches with HttpClient at once (so HTTP_PROXY applies); error is null on 2xx.</summary>

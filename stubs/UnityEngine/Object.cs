@@ -114,20 +114,9 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children.ToArray())
                 Collect(child.gameObject, includeInactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
 
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         public static GameObject Find(string name) => Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        public void SendMessage(string method, object arg = null) => Engine.Send(this, method, arg == null ? new object[0] : new[] { arg });
-        public bool CompareTag(string t) => tag == t;
     }
 
     public class Component : Object
@@ -141,9 +130,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public bool CompareTag(string t) => go.tag == t;
-        public void SendMessage(string method, object arg = null) => go.SendMessage(method, arg);
     }
 
     public class Transform : Component, IEnumerable
@@ -176,7 +162,6 @@ namespace UnityEngine
         }
         public Quaternion rotation { get => localRotation; set => localRotation = value; }
         public Vector3 eulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => eulerAngles; set => eulerAngles = value; }
         public void Rotate(Vector3 euler) => localRotation = Quaternion.Euler(localRotation.eulerAngles + euler);
         public void LookAt(Vector3 target)
         {
@@ -198,7 +183,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class Coroutine : YieldInstruction
@@ -211,14 +195,9 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string method) => StartCoroutine((IEnumerator)GetType().GetMethod(method, Engine.Flags).Invoke(this, null));
-        public void StopCoroutine(Coroutine c) => Engine.StopCoroutine(c);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
         public void Invoke(string method, float time) => Engine.AddInvoke(this, method, time, -1);
         public void InvokeRepeating(string method, float time, float repeat) => Engine.AddInvoke(this, method, time, repeat);
         public void CancelInvoke() => Engine.CancelInvoke(this, null);
         public void CancelInvoke(string method) => Engine.CancelInvoke(this, method);
-        public bool IsInvoking(string method) => Engine.IsInvoking(this, method);
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -25,8 +25,6 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
-        public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 forward => new Vector3(0, 0, 1);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
@@ -54,12 +52,10 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color yellow => new Color(1, 0.92f, 0.016f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-        public static Color clear => new Color(0, 0, 0, 0);
         public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
         public static bool operator !=(Color x, Color y) => !(x == y);
         public override bool Equals(object o) => o is Color c && c == this;
@@ -83,8 +79,6 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
 
     public class YieldInstruction { }
     public class WaitForSeconds : YieldInstruction
@@ -95,7 +89,6 @@ namespace UnityEngine
 
     public class Texture : Object { }
     public class Texture2D : Texture { }
-    public class Sprite : Object { }
     public class Material : Object { }
     public class AudioClip : Object { }
     public class GUISkin : Object { }
@@ -103,16 +96,12 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class Collider : Component { }
     public class BoxCollider : Collider { }
-    public class Rigidbody : Component { }
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public void SetBool(string n, bool v) => parameters[n] = v;
         public void SetFloat(string n, float v) => parameters[n] = v;
-        public bool GetBool(string n) => parameters.TryGetValue(n, out object v) && (bool)v;
-        public float GetFloat(string n) => parameters.TryGetValue(n, out object v) ? (float)v : 0f;
     }
-    public class Camera : Behaviour { }
 
     public class Collision
     {
@@ -142,11 +131,9 @@ namespace UnityEngine
     {
         /// <summary>Set by the host: where the game's log goes (none by default).</summary>
         public static TextWriter Output;
-        public static readonly List<string> Errors = new List<string>();
         public static void Log(object m) => Output?.WriteLine("[log] " + m);
-        public static void LogWarning(object m) => Output?.WriteLine("[warning] " + m);
-        public static void LogError(object m) { Errors.Add(m?.ToString()); Output?.WriteLine("[error] " + m); }
-        public static void LogException(Exception e) { Errors.Add(e.ToString()); Console.Error.WriteLine("[exception] " + e); }
+        public static void LogError(object m) => Output?.WriteLine("[error] " + m);
+        public static void LogException(Exception e) => Console.Error.WriteLine("[exception] " + e);
     }
 
     public static class Time
@@ -164,11 +151,9 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random();
-        public static void InitState(int seed) => rng = new System.Random(seed);
+        static readonly System.Random rng = new System.Random();
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-        public static float value => (float)rng.NextDouble();
     }
 
     public static class QualitySettings
@@ -180,7 +165,6 @@ namespace UnityEngine
     }
 
     public enum SystemLanguage { English, Russian }
-    public enum RuntimePlatform { LinuxPlayer, Android }
 
     public static class Application
     {
@@ -190,8 +174,6 @@ namespace UnityEngine
         public static readonly List<string> OpenedURLs = new List<string>();
         public static SystemLanguage systemLanguage =>
             (Environment.GetEnvironmentVariable("LANG") ?? "").StartsWith("ru") ? SystemLanguage.Russian : SystemLanguage.English;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static string persistentDataPath => PlayerPrefs.Folder;
         public static void Quit()
         {
             if (isQuitting) return;
@@ -232,7 +214,6 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         }
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetInt(string key, int v) => Set(key, v);
         public static void SetFloat(string key, float v) => Set(key, v);

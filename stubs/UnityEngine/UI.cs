@@ -69,7 +69,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction a) => (listeners ??= new List<UnityAction>()).Add(a);
-        public void RemoveListener(UnityAction a) => listeners?.Remove(a);
         public void RemoveAllListeners() => listeners?.Clear();
         public void Invoke()
         {
@@ -97,7 +96,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData { }
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI
@@ -117,7 +115,6 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public Sprite sprite;
         [SerializeField] float m_FillAmount = 1f;
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
@@ -172,7 +169,6 @@ namespace UnityEngine.UI
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_Value;
         public float minValue = 0f, maxValue = 1f;
-        public bool wholeNumbers;
         public SliderEvent onValueChanged = new SliderEvent();
         public float value
         {
@@ -180,7 +176,6 @@ namespace UnityEngine.UI
             set
             {
                 float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = (float)Math.Round(v);
                 if (m_Value == v) return;
                 m_Value = v; onValueChanged.Invoke(v);
             }
@@ -207,14 +202,10 @@ namespace UnityEngine.UI
         }
         public void RefreshShownValue() { if (captionText && options.Count > 0) captionText.text = options[Mathf.Clamp(m_Value, 0, options.Count - 1)].text; }
         public void AddOptions(List<string> o) => options.AddRange(o.Select(x => new OptionData(x)));
-        public void ClearOptions() => options.Clear();
     }
 
-    public class ScrollRect : Behaviour { }
     public class LayoutGroup : Behaviour { }
     public class VerticalLayoutGroup : LayoutGroup { }
-    public class HorizontalLayoutGroup : LayoutGroup { }
-    public class GridLayoutGroup : LayoutGroup { }
 }
 
 namespace UnityEngine.SceneManagement
