@@ -93,7 +93,8 @@ public static class PhotonNetwork
     public static bool insideLobby => connected && !inRoom;
     public static bool inRoom => room != null;
     public static Room room { get; private set; }
-    public static PhotonPlayer player { get; private set; } = new PhotonPlayer { ID = new System.Random().Next(1, int.MaxValue), NickName = "" };
+    public static PhotonPlayer player { get; private set; } = NewPlayer();
+    static PhotonPlayer NewPlayer() => new PhotonPlayer { ID = new System.Random().Next(1, int.MaxValue), NickName = "" };
     public static string playerName { get => player.NickName; set => player.NickName = value; }
     static PhotonPlayer[] players = new PhotonPlayer[0];
     static int masterId, refreshedFrame = -1;
@@ -166,7 +167,7 @@ public static class PhotonNetwork
         connectionState = ConnectionState.Disconnected;
         room = null;
         players = new PhotonPlayer[0];
-        player = new PhotonPlayer { ID = new System.Random().Next(1, int.MaxValue), NickName = "" };
+        player = NewPlayer();
     }
 
     public static bool ConnectUsingSettings(string gameVersion)
