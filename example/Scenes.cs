@@ -85,6 +85,15 @@ public class Scenes
         return b;
     }
 
+    /// <summary>A button whose label is its own Text, found even while its panel is hidden.</summary>
+    static GameObject TextButton(Transform parent, string label, Object target, string method)
+    {
+        GameObject g = Obj(label, parent);
+        g.AddComponent<Button>().onClick.AddPersistent(target, method);
+        g.AddComponent<Text>().text = label;
+        return g;
+    }
+
     static T Blank<T>(string name) where T : Object, new() => new T { name = name };
 
     /// <summary>
@@ -213,7 +222,7 @@ public class Scenes
             Gun("sniper", ClassWeapoon.Infantry, Quality.Prof, 5, Currency.Crystals, true, 0.05f, 0.8f, 800, 80, 120, 5, 5, attachments.Where(a => a.name != "grip").ToArray(), new[] { sniperIce }),
             Gun("shotgun", ClassWeapoon.Infantry, Quality.Base, 300, Currency.Gold, false, 0.5f, 0.5f, 100, 40, 90, 8, 5, new GameObject[0], new skinItem[0]),
             Gun("goldgun", ClassWeapoon.Infantry, Quality.Secret, 999, Currency.Crystals, false, 0.1f, 0.1f, 400, 60, 90, 40, 6, new GameObject[0], new skinItem[0]),
-            Gun("glock", ClassWeapoon.Secondary, Quality.Base, 0, Currency.Gold, false, 0.3f, 0.3f, 100, 15, 25, 12, 3, attachments.Where(a => a.name == "silencer").ToArray(), new[] { glockRed }),
+            Gun("glock", ClassWeapoon.Secondary, Quality.Base, 50, Currency.Gold, false, 0.3f, 0.3f, 100, 15, 25, 12, 3, attachments.Where(a => a.name == "silencer").ToArray(), new[] { glockRed }),
             Gun("deagle", ClassWeapoon.Secondary, Quality.Prof, 250, Currency.Gold, false, 0.2f, 0.5f, 150, 35, 60, 7, 4, new GameObject[0], new skinItem[0]),
         };
 
@@ -344,8 +353,8 @@ public class Scenes
         {
             s.DemoPlayer = demo;
             s.StatsPanel = Obj("StatsPanel", s.transform, false);
-            s.NewProfileTxt = Button(s.StatsPanel.transform, "Exit Account", s, "OpenConfirmClrStatsPanel").GetComponentInChildren<Text>();
-            s.ClearStatsTxt = Button(s.StatsPanel.transform, "Clear Statistic", s, "ResetProfile").GetComponentInChildren<Text>();
+            s.NewProfileTxt = Button(s.StatsPanel.transform, "Exit Account", s, "OpenConfirmClrStatsPanel").GetComponentInChildren<Text>(true);
+            s.ClearStatsTxt = Button(s.StatsPanel.transform, "Clear Statistic", s, "ResetProfile").GetComponentInChildren<Text>(true);
             s.ConfirmClrStatsPanel = Obj("ConfirmClrStatsPanel", s.transform, false);
             s.ConfirmClrStats = Child<Text>(s.ConfirmClrStatsPanel.transform, "ConfirmClrStats");
             Button(s.ConfirmClrStatsPanel.transform, "YES", s, "NewAccount");
@@ -359,8 +368,9 @@ public class Scenes
             s.SkinShopPanel = Obj("SkinShopPanel", s.transform);
             Button(s.SkinShopPanel.transform, "<", s, "PrevSkin");
             Button(s.SkinShopPanel.transform, ">", s, "NextSkin");
-            s.ByButton = Button(s.SkinShopPanel.transform, "Buy skin", s, "BuyThisItem").gameObject;
-            s.SelectButton = Button(s.SkinShopPanel.transform, "Equip skin", s, "EqipItem").gameObject;
+            // Text-only buttons, as UpdateInfo labels them while the panel is hidden.
+            s.ByButton = TextButton(s.SkinShopPanel.transform, "Buy skin", s, "BuyThisItem");
+            s.SelectButton = TextButton(s.SkinShopPanel.transform, "Equip skin", s, "EqipItem");
         }, "SkinShopPanel");
 
         ArmorShop armorShop = Make<ArmorShop>("ArmorShop", null, a =>
@@ -447,16 +457,16 @@ public class Scenes
         {
             l.LikeGamePanel = Obj("LikeGamePanel", l.transform, false);
             l.LikeGameT = Child<Text>(l.LikeGamePanel.transform, "LikeGameT", "Do you like the game?");
-            l.Yes1 = Button(l.LikeGamePanel.transform, "Like: yes", l, "GameLike").GetComponentInChildren<Text>();
-            l.No1 = Button(l.LikeGamePanel.transform, "Like: no", l, "GameNotLike").GetComponentInChildren<Text>();
+            l.Yes1 = Button(l.LikeGamePanel.transform, "Like: yes", l, "GameLike").GetComponentInChildren<Text>(true);
+            l.No1 = Button(l.LikeGamePanel.transform, "Like: no", l, "GameNotLike").GetComponentInChildren<Text>(true);
             l.GameLikePanel = Obj("GameLikePanel", l.transform, false);
             l.LeavePositiveFeeback = Child<Text>(l.GameLikePanel.transform, "LeavePositiveFeeback", "Leave feedback in the store?");
-            l.Yes2 = Button(l.GameLikePanel.transform, "Store: yes", l, "LeaveGoodFeedback").GetComponentInChildren<Text>();
-            l.No2 = Button(l.GameLikePanel.transform, "Store: no", l, "NoFeedBack").GetComponentInChildren<Text>();
+            l.Yes2 = Button(l.GameLikePanel.transform, "Store: yes", l, "LeaveGoodFeedback").GetComponentInChildren<Text>(true);
+            l.No2 = Button(l.GameLikePanel.transform, "Store: no", l, "NoFeedBack").GetComponentInChildren<Text>(true);
             l.GameNotLikePanel = Obj("GameNotLikePanel", l.transform, false);
             l.DontLikeGameT = Child<Text>(l.GameNotLikePanel.transform, "DontLikeGameT", "Tell us in our group?");
-            l.Yes3 = Button(l.GameNotLikePanel.transform, "Group: yes", l, "LeaveBadFeedback").GetComponentInChildren<Text>();
-            l.No3 = Button(l.GameNotLikePanel.transform, "Group: no", l, "NoFeedBack").GetComponentInChildren<Text>();
+            l.Yes3 = Button(l.GameNotLikePanel.transform, "Group: yes", l, "LeaveBadFeedback").GetComponentInChildren<Text>(true);
+            l.No3 = Button(l.GameNotLikePanel.transform, "Group: no", l, "NoFeedBack").GetComponentInChildren<Text>(true);
             l.VKGroupPanel = Button(l.transform, "VK group", l, "OpenVK").gameObject;
             l.FBGroupPanel = Button(l.transform, "FB group", l, "OpenFB").gameObject;
         });

@@ -99,7 +99,7 @@ public class ShopTests
     [Fact]
     public void SkinShopBrowsesBuysAndEquipsCharacterSkins()
     {
-        Host host = World.Player(out _, out _);
+        Host host = World.Player(out _, out string folder);
         host.Do("click STATS");
         Assert.Contains("Description: Equiped", host.Show());
         host.Do("click >");
@@ -108,6 +108,16 @@ public class ShopTests
         host.Do("click Buy skin");
         Assert.Equal(200, PlayerPrefs.GetInt("cash"));
         Assert.Equal("Desert", PlayerPrefs.GetString("InfantrySkin"));
+
+        // Restarted, the shop selects Default while Desert is worn: a gun is still bought.
+        host = World.Client(folder);
+        host.Do("click SECONDARY");
+        host.Do("click GLOCK");
+        host.Do("click GLOCK");
+        host.Do("click Buy");
+        Assert.Equal(150, PlayerPrefs.GetInt("cash"));
+        Assert.Equal(1, PlayerPrefs.GetInt("glockowns"));
+        host.Do("click STATS");
         host.Do("click <");
         host.Do("click Equip skin");
         Assert.Equal("Default", PlayerPrefs.GetString("InfantrySkin"));
