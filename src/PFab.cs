@@ -120,6 +120,7 @@ public class PFab : MonoBehaviour {
 			}
 			StartCoroutine(SetPlayerStats(0));
 			StartCoroutine(Instance.SetPfabStatisticData());
+			StartCoroutine(AskBalanceAndByItem());
             Debug.Log("Got PlayFabID: " + PlayFabId);
 			Debug.Log("(new account) " + result.Username);
 			Lobby.Instance.HideLoadingWindow();

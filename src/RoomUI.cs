@@ -94,6 +94,7 @@ public class RoomUI : MonoBehaviour, IPointerClickHandler
                 EnterToRoom();
             } else  {
                 Lobby.Instance.EnterPasswPanel.SetActive(true);
+                Lobby.Instance.EnterPasswPanel.GetComponentInChildren<Button>().onClick.RemoveAllListeners();
                 Lobby.Instance.EnterPasswPanel.GetComponentInChildren<Button>().onClick.AddListener(() => { EnterToCloseRoom(); });
                 PasswordText = Lobby.Instance.EnterPasswPanel.GetComponentInChildren<InputField>();
                 if (Lang.Selected == Language.RU) {

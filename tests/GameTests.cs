@@ -40,6 +40,13 @@ public class GameTests
         Assert.Equal((int)GameModes.PvP, PhotonNetwork.room.CustomProperties["Mode"]);
         Assert.True(PhotonNetwork.isMasterClient);
         Assert.Equal(PhotonNetwork.room.CustomProperties["MapN"], SceneManager.GetActiveScene().name);
+
+        var down = new StandIn.Server(0, World.Temp());
+        down.Dispose();
+        host = new Host(World.Temp(), down.Url);
+        host.Do("click PLAY");
+        host.Do("click QUICK PLAY");
+        Assert.Contains("ErrorText: Bad Internet connection. Try again", host.Show());
     }
 
     [Fact]
@@ -69,6 +76,7 @@ public class GameTests
         Assert.Equal(2, PhotonNetwork.room.MaxPlayers);
         Assert.Equal("Desert", SceneManager.GetActiveScene().name);
         OtherPlayersRoom(server, "Full", GameModes.Boss, "", 1);
+        OtherPlayersRoom(server, "Bunker", GameModes.Boss, "pw2");
 
         host = World.Player(out _, out _, server);
         host.Do("click SERVER");
@@ -77,7 +85,7 @@ public class GameTests
         Assert.Contains("MapNameText: Desert", screen);
         Assert.Contains("PlayersText: 1/2", screen);
         Assert.Contains("ModeText: Deathmatch", screen);
-        Assert.Single(screen.Split('\n'), l => l.Contains("LockRoom: LOCKED"));
+        Assert.Equal(2, screen.Split('\n').Count(l => l.Contains("LockRoom: LOCKED")));
         host.Do("click Full");
         Assert.Contains("ErrorText: Max Players in room!", host.Show());
         host.Do("click OK");
@@ -85,6 +93,12 @@ public class GameTests
         host.Do("set RoomUI.PasswordText nope");
         host.Do("click JOIN");
         Assert.Contains("ErrorText: Wrong password", host.Show());
+        host.Do("click OK");
+        host.Do("click Bunker");
+        host.Do("set RoomUI.PasswordText pw1");
+        host.Do("click JOIN");
+        Assert.Contains("ErrorText: Wrong password", host.Show());
+        Assert.Null(PhotonNetwork.room);
         host.Do("click OK");
         host.Do("click Fortress");
         host.Do("set RoomUI.PasswordText pw1");

@@ -19,6 +19,7 @@ public class LobbyTests
         host.Do("set LogIn.FirstLogInLogin " + name);
         host.Do("click CREATE");
         Assert.Equal(name, PlayerPrefs.GetString("name"));
+        Assert.Equal(500, PlayerPrefs.GetInt("cash"));
 
         World.Client(folder);
         Assert.NotEqual("", PFab.Instance.PlayFabId);

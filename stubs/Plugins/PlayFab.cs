@@ -33,7 +33,7 @@ namespace PlayFab
         public int HttpCode;
         public PlayFabErrorCode Error;
         public string ErrorMessage = "";
-        public Dictionary<string, List<string>> ErrorDetails = new Dictionary<string, List<string>>();
+        public Dictionary<string, List<string>> ErrorDetails;
     }
 
     public static class PlayFabSettings

@@ -66,7 +66,7 @@ namespace StandIn
                 catch (Failure f)
                 {
                     status = 400;
-                    return new JsonObject { ["code"] = 400, ["error"] = f.Code, ["errorMessage"] = f.Message, ["errorDetails"] = new JsonObject() }.ToJsonString();
+                    return new JsonObject { ["code"] = 400, ["error"] = f.Code, ["errorMessage"] = f.Message }.ToJsonString();
                 }
             }
         }
