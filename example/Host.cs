@@ -56,9 +56,10 @@ public class Host
             case "set": output = Set(rest); break;
             case "press": output = TouchController.Instance && TouchController.Instance.Press(int.Parse(rest)) ? "" : "zone " + rest + " is off"; break;
             case "collide": output = Collide(rest); break;
-            default: return "unknown command " + verb + " (show, click, call, set, press, collide, wait, quit)";
+            case "aim": output = Aim(rest); break;
+            default: return "unknown command " + verb + " (show, click, call, set, press, collide, aim, wait, quit)";
         }
-        Run(5);
+        Run(2);
         return output;
     }
 
@@ -168,6 +169,17 @@ public class Host
         return "";
     }
 
+    /// <summary>OBJECT or OBJECT/CHILD/...: turns the local player's camera to it, as a finger on the look zone would.</summary>
+    static string Aim(string path)
+    {
+        string[] names = path.Split('/');
+        Transform t = Active().FirstOrDefault(g => g.name == names[0])?.transform;
+        foreach (string n in names.Skip(1)) t = t ? t.Find(n) : null;
+        if (!t || !characterControls.Instance) return "no object " + path;
+        characterControls.Instance.fpsCam.transform.LookAt(t);
+        return "";
+    }
+
     /// <summary>Every active object that shows something, then what OnGUI drew.</summary>
     public string Show()
     {
@@ -213,7 +225,7 @@ public class Host
         }
         if (Environment.GetEnvironmentVariable("GAME_LOG") != null) Debug.Output = Console.Out;
         var host = new Host(Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? Path.Combine("data", "client"), url);
-        Console.WriteLine("Server " + url + ". Commands: show, click LABEL [#N], call Component.Method [args], set Component.field VALUE, press ZONE, collide A B, wait SECONDS, quit");
+        Console.WriteLine("Server " + url + ". Commands: show, click LABEL [#N], call Component.Method [args], set Component.field VALUE, press ZONE, collide A B, aim OBJECT, wait SECONDS, quit");
         Console.Write(host.Show());
         string line;
         while (!host.Quit && (line = Console.ReadLine()) != null)

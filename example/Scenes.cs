@@ -226,12 +226,14 @@ public class Scenes
             Gun("deagle", ClassWeapoon.Secondary, Quality.Prof, 250, Currency.Gold, false, 0.2f, 0.5f, 150, 35, 60, 7, 4, new GameObject[0], new skinItem[0]),
         };
 
+        // The eye and the player's own head are one point, so the player's shot never hits it.
         GameObject fpsCam = Obj("FpsCam", classPrefab.transform);
+        fpsCam.transform.localPosition = new Vector3(0, 1, 0);
         fpsCam.AddComponent<wepManager>();
         gunScript gun = Obj("Gun", fpsCam.transform).AddComponent<gunScript>();
         gun.wep = guns[0];
         gun.ammo = guns[0].clipSize;
-        Obj("Head", classPrefab.transform).AddComponent<BoxCollider>();
+        Obj("Head", classPrefab.transform).AddComponent<BoxCollider>().transform.localPosition = fpsCam.transform.localPosition;
         characterControls cc = classPrefab.AddComponent<characterControls>();
         cc.fpsCam = fpsCam;
         PlayerGUI gui = classPrefab.AddComponent<PlayerGUI>();
@@ -274,7 +276,9 @@ public class Scenes
         {
             b.AddComponent<PhotonView>();
             b.AddComponent<characterControls>();
-            Obj("Head", b.transform).AddComponent<BoxCollider>();
+            // The body's collider is the object's own, the head's above it.
+            b.AddComponent<BoxCollider>();
+            Obj("Head", b.transform).AddComponent<BoxCollider>().transform.localPosition = new Vector3(0, 2, 0);
         }
 
         brickLevels = Enumerable.Range(1, 9).Select(i =>

@@ -508,7 +508,6 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 				fragTime = 3;
 				victim = vic;
 				kills++;
-				checkPromo();
 				// Int Random.Range excludes the upper bound, so the defaults give 5 to 14 XP and
 				// $20 to $49.
 				rew = Random.Range(xpRewardLow, xpRewardHigh);
@@ -526,6 +525,8 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 						aS.PlayOneShot(gotHeadShotSFX);
 					}
 				}
+				// After the kill's XP is added, so the kill that reaches a rank promotes at once.
+				checkPromo();
 				if(gotKillSound != null)
 				{
 					aS.PlayOneShot(gotKillSound);

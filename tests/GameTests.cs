@@ -150,31 +150,34 @@ public class HudTests
     public void PauseMenuSpawnsBotsKillsRewardPromotesAndDisconnectSavesTheMatch()
     {
         Host host = InMatch(out string name, out string password, out StandIn.Server server);
-        PlayerPrefs.SetInt("xp", 50);
+        PlayerPrefs.SetInt("xp", 45);
         host.Do("press 5");
         string screen = host.Show();
         Assert.Contains("gui: Paused", screen);
         Assert.Contains("gui: [RCT] " + name, screen);
         Assert.Contains("gui: [Kick]", screen);
-        host.Do("click Spawn");
         host.Do("click Spawn #2");
-        Assert.Single(roomManager.Instance.AllZombies);
         Assert.Single(roomManager.Instance.AllBots);
         Assert.Contains("gui: Bots: 1", host.Show());
 
-        roomManager.Instance.AllBots[0].GetComponent<PhotonView>().RPC("ApplyDamage", PhotonTargets.All, 500, PhotonNetwork.playerName, "Head");
-        host.Run(1);
+        host.Do("click Resume");
+        host.Do("aim Bot(Clone)/Head");
+        for (int shot = 0; shot < 5 && roomManager.Instance.AllBots.Count > 0; shot++) host.Do("press 1");
         Assert.Empty(roomManager.Instance.AllBots);
         Assert.Equal(1, PlayerPrefs.GetInt("kills"));
         Assert.Equal(1, PlayerPrefs.GetInt("headshots"));
         int cash = PlayerPrefs.GetInt("addcash");
         Assert.InRange(cash, 25, 54);
-        Assert.InRange(PlayerPrefs.GetInt("xp"), 65, 74);
+        Assert.InRange(PlayerPrefs.GetInt("xp"), 60, 69);
         screen = host.Show();
+        Assert.Contains("gui: Fragged   +", screen);
         Assert.Contains("gui: Promoted!", screen);
         Assert.Contains("gui: " + name + " promoted to Private", screen);
         Assert.Contains("gui: Headshot +10 XP +$5", screen);
 
+        host.Do("press 5");
+        host.Do("click Spawn");
+        Assert.Single(roomManager.Instance.AllZombies);
         host.Do("click Suicide");
         Assert.Equal(1, PlayerPrefs.GetInt("deaths"));
         Assert.Equal(100, characterControls.Instance.health);

@@ -163,6 +163,15 @@ namespace UnityEngine
         }
         public Quaternion rotation { get => localRotation; set => localRotation = value; }
         public Vector3 eulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        /// <summary>The way the object faces: yaw about y, then pitch (positive looks down).</summary>
+        public Vector3 forward
+        {
+            get
+            {
+                double pitch = eulerAngles.x * Math.PI / 180, yaw = eulerAngles.y * Math.PI / 180;
+                return new Vector3((float)(Math.Sin(yaw) * Math.Cos(pitch)), (float)-Math.Sin(pitch), (float)(Math.Cos(yaw) * Math.Cos(pitch)));
+            }
+        }
         public void Rotate(Vector3 euler) => localRotation = Quaternion.Euler(localRotation.eulerAngles + euler);
         public void LookAt(Vector3 target)
         {

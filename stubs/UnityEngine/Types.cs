@@ -28,6 +28,8 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
+        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static bool operator ==(Vector3 a, Vector3 b) => a.x == b.x && a.y == b.y && a.z == b.z;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
         public override bool Equals(object o) => o is Vector3 v && v == this;
@@ -96,6 +98,36 @@ namespace UnityEngine
     public class MeshRenderer : Renderer { }
     public class Collider : Component { }
     public class BoxCollider : Collider { }
+
+    public struct RaycastHit
+    {
+        public Collider collider;
+        public float distance;
+    }
+
+    /// <summary>Not a physics engine: each collider is a ball of Radius round its object's position.</summary>
+    public static class Physics
+    {
+        const float Radius = 0.5f;
+
+        /// <summary>
+        /// The nearest active collider that the ray passes within Radius of, ahead of origin and no
+        /// farther than maxDistance; as in Unity, none whose ball holds the origin.
+        /// </summary>
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default;
+            Vector3 dir = direction * (1f / direction.magnitude);
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                Vector3 to = c.transform.position - origin;
+                float along = Vector3.Dot(to, dir);
+                if (along <= 0 || along > maxDistance || to.magnitude <= Radius || (to - dir * along).magnitude > Radius) continue;
+                if (!hitInfo.collider || along < hitInfo.distance) hitInfo = new RaycastHit { collider = c, distance = along };
+            }
+            return hitInfo.collider;
+        }
+    }
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
