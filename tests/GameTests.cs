@@ -79,6 +79,12 @@ public class GameTests
         OtherPlayersRoom(server, "Bunker", GameModes.Boss, "pw2");
 
         host = World.Player(out _, out _, server);
+        void JoinLocked(string room, string password)
+        {
+            host.Do("click " + room);
+            host.Do("set RoomUI.PasswordText " + password);
+            host.Do("click JOIN");
+        }
         host.Do("click SERVER");
         string screen = host.Show();
         Assert.Contains("NameRoomText: Fortress", screen);
@@ -89,20 +95,14 @@ public class GameTests
         host.Do("click Full");
         Assert.Contains("ErrorText: Max Players in room!", host.Show());
         host.Do("click OK");
-        host.Do("click Fortress");
-        host.Do("set RoomUI.PasswordText nope");
-        host.Do("click JOIN");
+        JoinLocked("Fortress", "nope");
         Assert.Contains("ErrorText: Wrong password", host.Show());
         host.Do("click OK");
-        host.Do("click Bunker");
-        host.Do("set RoomUI.PasswordText pw1");
-        host.Do("click JOIN");
+        JoinLocked("Bunker", "pw1");
         Assert.Contains("ErrorText: Wrong password", host.Show());
         Assert.Null(PhotonNetwork.room);
         host.Do("click OK");
-        host.Do("click Fortress");
-        host.Do("set RoomUI.PasswordText pw1");
-        host.Do("click JOIN");
+        JoinLocked("Fortress", "pw1");
         Assert.Equal("Fortress", PhotonNetwork.room.Name);
         Assert.Equal(2, PhotonNetwork.playerList.Length);
     }
