@@ -551,7 +551,7 @@ public class Scenes
         Make<LogIn>("LogIn", null, l =>
         {
             l.FirstLogInW = Obj("FirstLogInW", l.transform, false);
-            l.CaptionTXT = Child<Text>(l.transform, "CaptionTXT");
+            l.CaptionTXT = Child<Text>(l.FirstLogInW.transform, "CaptionTXT");
             l.FirstUsernameTXT = Child<Text>(l.FirstLogInW.transform, "FirstUsernameTXT");
             l.FirstLogInLogin = Child<InputField>(l.FirstLogInW.transform, "FirstLogInLogin");
             l.LogInW = Obj("LogInW", l.transform, false);
@@ -559,11 +559,9 @@ public class Scenes
             l.LogInIF = Child<InputField>(l.LogInW.transform, "LogInIF");
             l.PasswTXT = Child<Text>(l.LogInW.transform, "PasswTXT");
             l.PasswIF = Child<InputField>(l.LogInW.transform, "PasswIF");
-            // The buttons sit beside the windows, as InitPanel labels them all while one window
-            // is hidden.
-            l.NewUserFirstLoginB = Button(l.transform, "CREATE", l, "NewUser");
-            l.ExistuserB = Button(l.transform, "ENTER", l, "LogInExist");
-            l.NewUserB = Button(l.transform, "CREATE", l, "NewUser");
+            l.NewUserFirstLoginB = TextButton(l.FirstLogInW.transform, "CREATE", l, "NewUser").GetComponent<Button>();
+            l.ExistuserB = TextButton(l.LogInW.transform, "ENTER", l, "LogInExist").GetComponent<Button>();
+            l.NewUserB = TextButton(l.LogInW.transform, "CREATE", l, "NewUser").GetComponent<Button>();
             Wire(l.FirstLogInLogin.onEndEdit, l, "UpdateLogin");
             Wire(l.LogInIF.onEndEdit, l, "UpdateLoginPassw");
             Wire(l.PasswIF.onEndEdit, l, "UpdateLoginPassw");

@@ -76,16 +76,11 @@ public class LobbyTests
         PFab.Instance.SavePlayerStats();
         first.Run(3);
 
-        Host host = World.Client();
-        host.Do("set LogIn.LogInIF " + name);
-        host.Do("set LogIn.PasswIF wrongpassword");
-        host.Do("click ENTER");
+        Host host = World.LogIn(name, "wrongpassword");
         Assert.Contains("ErrorText: Invalid username or password", host.Show());
 
-        host = World.Client();
-        host.Do("set LogIn.LogInIF " + name);
-        host.Do("set LogIn.PasswIF " + password);
-        host.Do("click ENTER");
+        host = World.LogIn(name, password);
+        Assert.DoesNotContain("[ENTER]", host.Show());
         Assert.Equal(60, PlayerPrefs.GetInt("xp"));
         Assert.Equal("Private", Lobby.Instance.curRank.rankName);
         Assert.Equal(500, PlayerPrefs.GetInt("cash"));

@@ -17,10 +17,13 @@ static class World
 
     public static string NewName() => "u" + Guid.NewGuid().ToString("N").Substring(0, 12);
 
-    /// <summary>Another client (a fresh data folder) logs in with name and password.</summary>
+    /// <summary>Another client (a fresh data folder) opens the name and password window and logs in.</summary>
     public static Host LogIn(string name, string password, StandIn.Server on = null)
     {
         Host host = Client(null, on);
+        host.Do("click STATS");
+        host.Do("click Exit Account");
+        host.Do("click YES");
         host.Do("set LogIn.LogInIF " + name);
         host.Do("set LogIn.PasswIF " + password);
         host.Do("click ENTER");
