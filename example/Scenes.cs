@@ -321,6 +321,7 @@ public class Scenes
             busy.SetActive(false);
             BusyIndicator spin = busy.AddComponent<BusyIndicator>();
             spin.TicTac = (RectTransform)Obj("TicTac", busy.transform).transform;
+            spin.TicTac.gameObject.AddComponent<Image>();
             spin.TicTacIndicator = (RectTransform)Obj("TicTacIndicator", busy.transform).transform;
             busy.SetActive(true);
             l.BusyPanel = busy;

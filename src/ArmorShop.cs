@@ -328,6 +328,7 @@ public class ArmorShop : UIElement {
 	void UpdateUpgradeParams(ArmorItem Upgrade)
 	{
 		ClearUpgradeParams ();
+		UpgradeArmor = Upgrade;
 		float TempHealth = 100;
 		float TempDefence = 0;
 		float TempWeight = 80;

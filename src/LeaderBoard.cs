@@ -33,11 +33,9 @@ public class LeaderBoard : MonoBehaviour
     {
         showLBFrom = 0;
         LeadBoardWindow.SetActive(true);
-        // GetMyPosition only starts a request, so ShowPlayerPos below reads whatever MyPosition
-        // held before this call (0 on first open).
-        GetMyPosition();
+        // GetMyPosition only starts a request, so the page is shown from its answer.
+        GetMyPosition(ShowPlayerPos);
         ClearLeaderBoard();
-        ShowPlayerPos();
     }
 
     public void CloseLeaderBoard()
@@ -48,7 +46,7 @@ public class LeaderBoard : MonoBehaviour
     public void RenewInfo() {
         GetMyPosition();
         ClearLeaderBoard();
-        GetLeaderboard(showLBFrom, 20);
+        GetLeaderboard(showLBFrom, 10);
     }
 
     public void ClearLeaderBoard()
@@ -114,7 +112,7 @@ public class LeaderBoard : MonoBehaviour
         RenewInfo();
     }
 
-    public void GetMyPosition() {
+    public void GetMyPosition(System.Action answered = null) {
 
         // Only the row whose DisplayName matches the lobby name is used. If none matches,
         // MyPosition and PosText keep their old values.
@@ -138,6 +136,7 @@ public class LeaderBoard : MonoBehaviour
                     }
                 }
             }
+            answered?.Invoke();
         }, error => {
             Debug.Log("Got error retrieving leedboard");
             Debug.Log(error.ErrorMessage);

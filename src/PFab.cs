@@ -342,7 +342,7 @@ public class PFab : MonoBehaviour {
             Debug.Log("Got error setting user data");
 			if (Lobby.Instance)
 			{
-				Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+				Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 			}
 		});
 	}
@@ -412,9 +412,13 @@ public class PFab : MonoBehaviour {
 						StartCoroutine(ByCarInBucksItself(0, car));
 					}
 
-					if (car.Cost > 0 && car.Cost <= Crystals && car.CostCurrency == Currency.Crystals)
+					else if (car.Cost > 0 && car.Cost <= Crystals && car.CostCurrency == Currency.Crystals)
 					{
 						StartCoroutine(ByCarInCrystalsItself(0, car));
+					}
+					else
+					{
+						Lobby.Instance.BusyPanel.SetActive(false);
 					}
 				}
 				else
@@ -424,9 +428,13 @@ public class PFab : MonoBehaviour {
 						StartCoroutine(ByCarInBucksItself(0, car, Upgrade));
 					}
 
-					if (Upgrade.cost > 0 && Upgrade.cost <= Crystals && Upgrade.cur == Currency.Crystals)
+					else if (Upgrade.cost > 0 && Upgrade.cost <= Crystals && Upgrade.cur == Currency.Crystals)
 					{
 						StartCoroutine(ByCarInCrystalsItself(0, car, Upgrade));
+					}
+					else
+					{
+						Lobby.Instance.BusyPanel.SetActive(false);
 					}
 				}
 
@@ -436,7 +444,8 @@ public class PFab : MonoBehaviour {
             
             Debug.Log("Got error setting user data Ancestor to Arthur");
 			Debug.Log(error.ErrorDetails);
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 	}
 
@@ -476,9 +485,13 @@ public class PFab : MonoBehaviour {
 						StartCoroutine(BySkinItself(skinItem));
 					}
 
-					if (skinItem.cost > 0 && skinItem.cost <= Bucks && skinItem.cur == Currency.Gold)
+					else if (skinItem.cost > 0 && skinItem.cost <= Bucks && skinItem.cur == Currency.Gold)
 					{
 						StartCoroutine(BySkinItself(skinItem));
+					}
+					else
+					{
+						Lobby.Instance.BusyPanel.SetActive(false);
 					}
 
 			}
@@ -487,7 +500,8 @@ public class PFab : MonoBehaviour {
             
             Debug.Log("Got error setting user data Ancestor to Arthur");
 			Debug.Log(error.ErrorDetails);
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 	}
 
@@ -525,13 +539,18 @@ public class PFab : MonoBehaviour {
 					{
 						StartCoroutine(ByCaseInCrystalItself(crystals));
 					}
+					else
+					{
+						Lobby.Instance.BusyPanel.SetActive(false);
+					}
 			}
         }, (error) =>
 		{
             
             Debug.Log("Got error setting user data Ancestor to Arthur");
 			Debug.Log(error.ErrorDetails);
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 	}
 
@@ -577,9 +596,13 @@ public class PFab : MonoBehaviour {
 						StartCoroutine(ByItemInBucksItself(0, WepItem, TypeItem));
 					}
 
-					if (TypeItem.cost > 0 && TypeItem.cost <= Crystals && TypeItem.cur == Currency.Crystals)
+					else if (TypeItem.cost > 0 && TypeItem.cost <= Crystals && TypeItem.cur == Currency.Crystals)
 					{
 						StartCoroutine(ByItemInCrystalItself(0, WepItem, TypeItem));
+					}
+					else
+					{
+						Lobby.Instance.BusyPanel.SetActive(false);
 					}
 				}
 				else if (WepItem)
@@ -589,9 +612,13 @@ public class PFab : MonoBehaviour {
 						StartCoroutine(ByItemInCrystalItself(0, WepItem, TypeItem));
 					}
 
-					if (WepItem.cost > 0 && WepItem.cost <= Bucks && WepItem.cur == Currency.Gold)
+					else if (WepItem.cost > 0 && WepItem.cost <= Bucks && WepItem.cur == Currency.Gold)
 					{
 						StartCoroutine(ByItemInBucksItself(0, WepItem, TypeItem));
+					}
+					else
+					{
+						Lobby.Instance.BusyPanel.SetActive(false);
 					}
 				}
 			}
@@ -601,7 +628,8 @@ public class PFab : MonoBehaviour {
             
             Debug.Log("Got error setting user data Ancestor to Arthur");
 			Debug.Log(error.ErrorDetails);
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 	}
 
@@ -641,9 +669,13 @@ public class PFab : MonoBehaviour {
 					StartCoroutine(ByArmorItself(armorItem));
 				}
 
-				if (armorItem.cost > 0 && armorItem.cost <= Bucks && armorItem.cur == Currency.Gold)
+				else if (armorItem.cost > 0 && armorItem.cost <= Bucks && armorItem.cur == Currency.Gold)
 				{
 					StartCoroutine(ByArmorItself(armorItem));
+				}
+				else
+				{
+					Lobby.Instance.BusyPanel.SetActive(false);
 				}
 			}
 
@@ -654,7 +686,8 @@ public class PFab : MonoBehaviour {
             
             Debug.Log("Got error setting user data Ancestor to Arthur");
 			Debug.Log(error.ErrorDetails);
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 	}
 
@@ -703,7 +736,8 @@ public class PFab : MonoBehaviour {
 		{
             Busy = false;
             Debug.Log("Got error substract currency");
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 	}
 
@@ -754,7 +788,8 @@ public class PFab : MonoBehaviour {
 		{
             Busy = false;
             Debug.Log("Got error substract currency");
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 
 	}
@@ -806,7 +841,8 @@ public class PFab : MonoBehaviour {
 		{
             Busy = false;
             Debug.Log("Got error substract currency");
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 
 	}
@@ -884,7 +920,8 @@ public class PFab : MonoBehaviour {
 		{
             Busy = false;
             Debug.Log("Got error substract currency");
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 	}
 
@@ -957,7 +994,8 @@ public class PFab : MonoBehaviour {
 		{
             Busy = false;
             Debug.Log("Got error substract currency");
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 	}
 
@@ -1007,7 +1045,8 @@ public class PFab : MonoBehaviour {
 		{
             Busy = false;
             Debug.Log("Got error substract currency");
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 	}
 
@@ -1017,6 +1056,7 @@ public class PFab : MonoBehaviour {
         {
             yield return new WaitForSeconds(0.3f);
         }
+        Busy = true;
 
         var request = new SubtractUserVirtualCurrencyRequest { VirtualCurrency = "CR", Amount = bucs };
 		PlayFabClientAPI.SubtractUserVirtualCurrency(request, (result) =>
@@ -1038,7 +1078,8 @@ public class PFab : MonoBehaviour {
 		{
             Busy = false;
             Debug.Log("Got error substract currency");
-			Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+			Lobby.Instance.BusyPanel.SetActive(false);
+			Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 		});
 	}
 
@@ -1231,10 +1272,11 @@ public class PFab : MonoBehaviour {
 		}, (error) =>
 		{
 			Debug.Log("Got error Add currency");
+			PlayerPrefs.SetInt("addcash", PlayerPrefs.GetInt("addcash") + bucks);
 			Debug.Log(error.ErrorDetails);
 			if (Lobby.Instance)
 			{
-				Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+				Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 			}
 			if (Lobby.Instance)
 			{
@@ -1273,7 +1315,7 @@ public class PFab : MonoBehaviour {
 			Debug.Log(error.ErrorDetails);
 			if (Lobby.Instance)
 			{
-				Lobby.Instance.ShowErrorWindow(error.ErrorDetails.ToString(), 1);
+				Lobby.Instance.ShowErrorWindow(error.ErrorDetails?.ToString() ?? error.ErrorMessage, 1);
 			}
 		});
 	}
@@ -1489,7 +1531,6 @@ public class PFab : MonoBehaviour {
         CBPlayer PlayerStats = new CBPlayer();
 
 		PlayerStats.plName = Lobby.Instance.playerName;
-		PlayerStats.plPassw = Lobby.Instance.playerPassw;
 
         PlayerStats.XP = PlayerPrefs.GetInt("xp");
 
@@ -1706,8 +1747,8 @@ public class PFab : MonoBehaviour {
 					if (!tempString.Exists(x => x == Lobby.Instance.curClass.name + "cosm"))
 					{
 						tempString.Add(Lobby.Instance.curClass.name + "cosm");
+						tempValString.Add(PlayerPrefs.GetString(Lobby.Instance.curClass.name + "cosm"));
 					}
-					tempValString.Add(PlayerPrefs.GetString(Lobby.Instance.curClass.name + "cosm"));
 				}
 			}
 

@@ -356,7 +356,10 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 					GameObject[] go = GameObject.FindGameObjectsWithTag("Player");
 					foreach(GameObject g in go)
 					{
-						PhotonNetwork.Destroy(g);
+						if(g.GetComponent<PhotonView>().isMine)
+						{
+							PhotonNetwork.Destroy(g);
+						}
 					}
 					if((bool)PFab.Instance)
 					{
@@ -434,7 +437,10 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 					GameObject[] go = GameObject.FindGameObjectsWithTag("Player");
 					foreach(GameObject g in go)
 					{
-						PhotonNetwork.Destroy(g);
+						if(g.GetComponent<PhotonView>().isMine)
+						{
+							PhotonNetwork.Destroy(g);
+						}
 					}
 					if((bool)PFab.Instance)
 					{

@@ -181,6 +181,8 @@ public class SecondaryMeleeShop : UIElement
         temp.GetComponent<ShopItem>().Selected = true;
         UpdateWepParam(selectedWep);
         PlayerStats.Instance.choosePrim(selectedWep.name);
+        InitUpgrades(selectedWep);
+        UpdateUpgradeParam();
         InitSkins(selectedWep);
     }
 

@@ -400,6 +400,7 @@ public class ServerPanel : UIElement
         }
         NumPlayers.RefreshShownValue();
         NumZombies.value = PlayerPrefs.GetInt("zombies");
+        ChooseNumZombies();
     }
 
     public void ChooseNextList()
@@ -411,7 +412,7 @@ public class ServerPanel : UIElement
         }
         if (NumList >= rooms.Length)
         {
-            NumList = rooms.Length - 5;
+            NumList -= 29;
         }
         if (NumList < 0)
         {

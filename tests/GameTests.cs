@@ -45,8 +45,14 @@ public class GameTests
         down.Dispose();
         host = new Host(World.Temp(), down.Url);
         host.Do("click PLAY");
+        var log = new System.IO.StringWriter();
+        Debug.Output = log;
         host.Do("click QUICK PLAY");
-        Assert.Contains("ErrorText: Bad Internet connection. Try again", host.Show());
+        Debug.Output = null;
+        // The refused join, then the failed save, which carries no error details, open the error window.
+        Assert.Contains("[error] Error Bad Internet connection. Try again", log.ToString());
+        Assert.Contains("[error] Error Cannot reach the server", log.ToString());
+        Assert.Contains("ErrorText: Unrecognized error. Try other Username|Password!", host.Show());
     }
 
     [Fact]
@@ -68,6 +74,7 @@ public class GameTests
         using var server = new StandIn.Server(0, World.Temp());
         Host host = World.Player(out _, out _, server);
         host.Do("click SERVER");
+        Assert.Contains("NumZombies: dropdown: " + PlayerPrefs.GetInt("zombies") + "\n", host.Show());
         host.Do("set ServerPanel.RoomName Fortress");
         host.Do("set ServerPanel.Password pw1");
         host.Do("set ServerPanel.NumPlayers 0");
@@ -214,7 +221,7 @@ public class HudTests
     [Fact]
     public void HitShowsTheBloodyScreenAndTheDamagePlaneKills()
     {
-        Host host = InMatch(out _, out _, out _);
+        Host host = InMatch(out _, out _, out StandIn.Server server);
         characterControls.Instance.GetComponent<PhotonView>().RPC("ApplyDamage", PhotonTargets.All, 30, "World", "body");
         host.Run(0.1f);
         Assert.Equal(70, characterControls.Instance.health);
@@ -223,6 +230,13 @@ public class HudTests
         host.Do("collide " + characterControls.Instance.name + " DamagePlane");
         Assert.Equal(1, PlayerPrefs.GetInt("deaths"));
         Assert.Equal(100, characterControls.Instance.health);
+
+        // Cash earned in the match stays pending when the server cannot add it.
+        PlayerPrefs.SetInt("addcash", 30);
+        server.Dispose();
+        host.Do("press 5");
+        host.Do("click Disconnect");
+        Assert.Equal(30, PlayerPrefs.GetInt("addcash"));
     }
 
     [Fact]

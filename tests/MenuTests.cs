@@ -152,6 +152,8 @@ public class MenuTests
         Assert.Contains("[Prev 10] (off)", screen);
         host.Do("click Next 10");
         Assert.Contains("Rank: 11", host.Show());
+        host.Do("click Prev 10");
+        Assert.DoesNotContain("Rank: 11", host.Show());
     }
 
     [Fact]
@@ -192,9 +194,14 @@ public class MenuTests
         host.Do("click Buy");
         PlayerPrefs.SetString("First Blood", "First Blood");
         PlayerPrefs.SetInt("xp", 77);
+        cosmeticItem cap = new GameObject("cap").AddComponent<cosmeticItem>();
+        cap.prefabName = "cap";
+        Lobby.Instance.cosmetics = new[] { Lobby.Instance.cosmetics[0], cap };
+        PlayerPrefs.SetString(Lobby.Instance.curClass.name + "cosm", "hat");
+        Assert.DoesNotContain(password, PFab.Instance.SetAllPlayerPrefs());
         PFab.Instance.SavePlayerStats();
         host.Run(3);
-        string[] keys = { "Helmet1owns", "InfantryHelmet", "riflesilencer", "riflebarrel", "Infantrywep", "rifleowns", "Infantrycar", "jeepowns", "xp", "cash", "InfantrySkin" };
+        string[] keys = { "Helmet1owns", "InfantryHelmet", "riflesilencer", "riflebarrel", "Infantrywep", "rifleowns", "Infantrycar", "jeepowns", "xp", "cash", "InfantrySkin", Lobby.Instance.curClass.name + "cosm" };
         string Snapshot() => string.Join(",", keys.Select(k => PlayerPrefs.GetString(k) + PlayerPrefs.GetInt(k)));
         string before = Snapshot();
 

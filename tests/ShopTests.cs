@@ -69,6 +69,7 @@ public class ShopTests
         Host host = World.Player(out _, out _);
         host.Do("click SECONDARY");
         Assert.Contains("WeaponRow(Clone): [GLOCK]", host.Show());
+        Assert.Contains("[Barrel]", host.Show());
         host.Do("click GLOCK");
         Assert.Equal(new[] { "DEAGLE", "GLOCK", "GLOCK" },
             host.Show().Split('\n').Where(l => l.StartsWith("WeaponRow(Clone)")).Select(l => l.Split('[', ']')[1]).OrderBy(n => n));
@@ -77,6 +78,16 @@ public class ShopTests
         Assert.Equal(250, PlayerPrefs.GetInt("cash"));
         Assert.Equal("deagle", PlayerPrefs.GetString("Infantrysec"));
         Assert.Equal("rifle", PlayerPrefs.GetString("Infantrywep"));
+
+        // The balance shown is stale: the server's is too low, so nothing is bought and the shop is free again.
+        PlayerPrefs.SetInt("cash", 500);
+        host.Do("click SHOP");
+        host.Do("click RIFLE");
+        host.Do("click SHOTGUN");
+        host.Do("click Buy");
+        Assert.Equal(250, PlayerPrefs.GetInt("cash"));
+        Assert.False(PlayerPrefs.HasKey("shotgunowns"));
+        Assert.DoesNotContain("TicTac", host.Show());
     }
 
     [Fact]
@@ -86,6 +97,7 @@ public class ShopTests
         host.Do("click ARMOR");
         Assert.Equal("", host.Do("click Choose Helmet"));
         host.Do("click Helmet1");
+        Assert.Equal("Helmet1", ArmorShop.Instance.UpgradeArmor.Name);
         string screen = host.Show();
         Assert.Contains("AddHealthT: +20", screen);
         host.Do("click Buy");
