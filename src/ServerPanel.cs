@@ -102,7 +102,7 @@ public class ServerPanel : UIElement
 
     public void InitAllMaps()
     {
-        mapItem[] SceneButtons = AllMapScroll.GetComponentsInChildren<mapItem>();
+        mapItem[] SceneButtons = AllMapScroll.GetComponentsInChildren<mapItem>(true);
         if (SceneButtons.Length > 0)
         {
             foreach (mapItem scene in SceneButtons)
@@ -218,7 +218,7 @@ public class ServerPanel : UIElement
     public void SelectMap(mapItem SelectMap=null)
     {
         DeselectAllMaps();
-        mapItem[] SceneButtons = AllMapScroll.GetComponentsInChildren<mapItem>();
+        mapItem[] SceneButtons = AllMapScroll.GetComponentsInChildren<mapItem>(true);
         if (SelectMap==null)
         {
 			SceneButtons[0].selected = true;
@@ -238,7 +238,7 @@ public class ServerPanel : UIElement
 
     void DeselectAllMaps()
     {
-        mapItem[] SceneButtons = AllMapScroll.GetComponentsInChildren<mapItem>();
+        mapItem[] SceneButtons = AllMapScroll.GetComponentsInChildren<mapItem>(true);
         foreach (mapItem map in SceneButtons)
         {
             map.selected = false;

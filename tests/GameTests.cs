@@ -26,7 +26,12 @@ public class GameTests
         OtherPlayersRoom(server, "Locked", GameModes.Deathmatch, "secret");
         OtherPlayersRoom(server, "Open", GameModes.Deathmatch);
         Host host = World.Player(out _, out _, server);
+        System.IO.TextWriter stderr = System.Console.Error;
+        var errors = new System.IO.StringWriter();
+        System.Console.SetError(errors);
         host.Do("click PLAY");
+        System.Console.SetError(stderr);
+        Assert.DoesNotContain("[exception]", errors.ToString());
         host.Do("set GlobalModePanel.GlobalMode 2");
         host.Do("click QUICK PLAY");
         Assert.Equal("Open", PhotonNetwork.room.Name);
