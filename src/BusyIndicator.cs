@@ -9,8 +9,8 @@ public class BusyIndicator : MonoBehaviour
 	// Use this for initialization
 	void Awake () 
 	{
-		TicTac.Rotate(new Vector3(0f, 0f, (float)0));
-		TicTacIndicator.Rotate(new Vector3(0f, 0f, (float)0));
+		TicTac.Rotate(new Vector3(0f, 0f, 0f));
+		TicTacIndicator.Rotate(new Vector3(0f, 0f, 0f));
 	}
 
 	/// <summary>
@@ -19,7 +19,7 @@ public class BusyIndicator : MonoBehaviour
 	/// </summary>
 	void FixedUpdate () 
 	{
-		TicTac.Rotate(new Vector3(0f, 0f, (float)-1.9));
-		TicTacIndicator.Rotate(new Vector3(0f, 0f, (float)-3.9));
+		TicTac.Rotate(new Vector3(0f, 0f, -1.9f));
+		TicTacIndicator.Rotate(new Vector3(0f, 0f, -3.9f));
 	}
 }

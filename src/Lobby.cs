@@ -415,7 +415,7 @@ public class Lobby : MonoBehaviour
     private void FixedUpdate()
     {
         if (msgTime > 0)
-            msgTime += -Time.fixedDeltaTime;
+            msgTime -= Time.fixedDeltaTime;
     }
 
     private void OnGUI()

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Overlay for one player object: fading hit, kill, headshot and promotion labels, the pause menu,
 /// and the touch zones that go with them.
 /// </summary>
-public class PlayerGUI : UnityEngine.MonoBehaviour
+public class PlayerGUI : MonoBehaviour
 {
 	public string msg = string.Empty;
 	public Collider head;
@@ -112,22 +112,22 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 		// > 0.
 		if(bloodTime > 0)
 		{
-			bloodTime += -Time.fixedDeltaTime;
+			bloodTime -= Time.fixedDeltaTime;
 		}
 
 		if(fragTime > 0)
 		{
-			fragTime += -Time.fixedDeltaTime;
+			fragTime -= Time.fixedDeltaTime;
 		}
 		
 		if(msgTime > 0)
 		{
-			msgTime += -Time.fixedDeltaTime;
+			msgTime -= Time.fixedDeltaTime;
 		}
 		
 		if(promoTime > 0)
 		{
-			promoTime += -Time.fixedDeltaTime;
+			promoTime -= Time.fixedDeltaTime;
 		}
 	}
 	
@@ -137,23 +137,23 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 		// they are turned off.
 		if(GetComponent<characterControls> ())
 		{
-			((TouchableControl)TouchController.Instance.GetZone(9)).Enable ();
-			((TouchableControl)TouchController.Instance.GetZone(2)).Enable ();
-			((TouchableControl)TouchController.Instance.GetZone(3)).Enable ();
-			((TouchableControl)TouchController.Instance.GetZone(1)).Enable ();
-			((TouchableControl)TouchController.Instance.GetZone(6)).Enable ();
-			((TouchableControl)TouchController.Instance.GetZone(7)).Enable ();
-			((TouchableControl)TouchController.Instance.GetZone(8)).Enable ();
+			TouchController.Instance.GetZone(9).Enable ();
+			TouchController.Instance.GetZone(2).Enable ();
+			TouchController.Instance.GetZone(3).Enable ();
+			TouchController.Instance.GetZone(1).Enable ();
+			TouchController.Instance.GetZone(6).Enable ();
+			TouchController.Instance.GetZone(7).Enable ();
+			TouchController.Instance.GetZone(8).Enable ();
 		}
 		else
 		{
-			((TouchableControl)TouchController.Instance.GetZone(9)).Disable ();
-			((TouchableControl)TouchController.Instance.GetZone(2)).Disable ();
-			((TouchableControl)TouchController.Instance.GetZone(3)).Disable ();
-			((TouchableControl)TouchController.Instance.GetZone(1)).Disable ();
-			((TouchableControl)TouchController.Instance.GetZone(6)).Disable ();
-			((TouchableControl)TouchController.Instance.GetZone(7)).Disable ();
-			((TouchableControl)TouchController.Instance.GetZone(8)).Disable ();
+			TouchController.Instance.GetZone(9).Disable ();
+			TouchController.Instance.GetZone(2).Disable ();
+			TouchController.Instance.GetZone(3).Disable ();
+			TouchController.Instance.GetZone(1).Disable ();
+			TouchController.Instance.GetZone(6).Disable ();
+			TouchController.Instance.GetZone(7).Disable ();
+			TouchController.Instance.GetZone(8).Disable ();
 		}
 	}
 
@@ -361,7 +361,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 							PhotonNetwork.Destroy(g);
 						}
 					}
-					if((bool)PFab.Instance)
+					if(PFab.Instance)
 					{
 						PFab.Instance.SavePlayerStats();
 					}
@@ -442,7 +442,7 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 							PhotonNetwork.Destroy(g);
 						}
 					}
-					if((bool)PFab.Instance)
+					if(PFab.Instance)
 					{
 						PFab.Instance.SavePlayerStats();
 					}
@@ -591,9 +591,9 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 	
 	public void DisableAllAddons ()
 	{
-		((TouchableControl)TouchController.Instance.GetZone (13)).Disable();
-		((TouchableControl)TouchController.Instance.GetZone (12)).Disable ();
-		((TouchableControl)TouchController.Instance.GetZone (11)).Disable ();
+		TouchController.Instance.GetZone (13).Disable();
+		TouchController.Instance.GetZone (12).Disable ();
+		TouchController.Instance.GetZone (11).Disable ();
 	}
 	
 	public void CheckAddAmmoBtn ()
@@ -602,37 +602,37 @@ public class PlayerGUI : UnityEngine.MonoBehaviour
 		// together.
 		if(1 <= PlayerPrefs.GetInt("crystals") + PlayerPrefs.GetInt("addcrystals"))
 		{
-			((TouchableControl)TouchController.Instance.GetZone (11)).Enable ();
+			TouchController.Instance.GetZone (11).Enable ();
 		}
 		else
 		{
-			((TouchableControl)TouchController.Instance.GetZone (11)).Disable ();
+			TouchController.Instance.GetZone (11).Disable ();
 		}
 	}
 	
 	public void CheckRepairCarBtn (NetworkCar car)
 	{
-		if((int)car.RepairCurrency == (int)0)//repair cost in cash
+		if(car.RepairCurrency == Currency.Gold)//repair cost in cash
 		{
 			// Cash held is the stored value plus the pending addcash.
 			if(car.RepairCost <= PlayerPrefs.GetInt("cash") + PlayerPrefs.GetInt("addcash"))
 			{
-				((TouchableControl)TouchController.Instance.GetZone (12)).Enable ();
+				TouchController.Instance.GetZone (12).Enable ();
 			}
 			else
 			{
-				((TouchableControl)TouchController.Instance.GetZone (12)).DisableGUI ();
+				TouchController.Instance.GetZone (12).DisableGUI ();
 			}
 		}
 		else//repair cost in crystals
 		{
 			if(car.RepairCost <= PlayerPrefs.GetInt("crystals") + PlayerPrefs.GetInt("addcrystals"))
 			{
-				((TouchableControl)TouchController.Instance.GetZone (13)).Enable ();
+				TouchController.Instance.GetZone (13).Enable ();
 			}
 			else
 			{
-				((TouchableControl)TouchController.Instance.GetZone (13)).DisableGUI ();
+				TouchController.Instance.GetZone (13).DisableGUI ();
 			}
 		}
 		if(Instance)

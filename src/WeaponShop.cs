@@ -150,8 +150,8 @@ public class WeaponShop : UIElement
         }
         foreach (wepItem wep in Lobby.Instance.guns)
         {
-            // Only guns with classWep 0 are offered here.
-            if (wep.classWep == 0)
+            // Only Infantry guns are offered here.
+            if (wep.classWep == ClassWeapoon.Infantry)
             {
                 GameObject instance = Instantiate(SelectWepPrefab) as GameObject;
                 instance.transform.SetParent(SelectWepPanelContainer.transform, false);
@@ -239,7 +239,7 @@ public class WeaponShop : UIElement
             }
             DamageMax.text = Lang.MaxDamageRU + selectedWep.maxDamage;
             Range.text = Lang.RangeRU + selectedWep.range;
-            RangeIMG.fillAmount = ((float)selectedWep.range) / 900;
+            RangeIMG.fillAmount = selectedWep.range / 900;
             Clip.text = Lang.MagazineRU + selectedWep.clipSize + "/" + selectedWep.magazines;
             // The text shows clipSize/magazines; the bar tracks magazines only, out of 9.
             ClipIMG.fillAmount = ((float)selectedWep.magazines) / 9;
@@ -270,7 +270,7 @@ public class WeaponShop : UIElement
             }
             DamageMax.text = "Max dam.:" + selectedWep.maxDamage;
             Range.text = "Range: " + selectedWep.range;
-            RangeIMG.fillAmount = ((float)selectedWep.range) / 900;
+            RangeIMG.fillAmount = selectedWep.range / 900;
             Clip.text = "Clip: " + selectedWep.clipSize + "/" + selectedWep.magazines; 
             ClipIMG.fillAmount = ((float)selectedWep.magazines) / 9;
         }
@@ -785,7 +785,7 @@ public class WeaponShop : UIElement
         }
         // For example, range 600 plus 150 fills 750 / 900 = 0.83. Image.fillAmount is clamped to
         // 0..1, so totals past 900 show a full bar.
-        AddRangeIMG.fillAmount = ((float)selectedWep.range + Addrange) / 900;
+        AddRangeIMG.fillAmount = (selectedWep.range + Addrange) / 900;
         AddClipIMG.fillAmount = ((float)selectedWep.magazines + Addmagazines) / 9;
     }
 }
