@@ -252,8 +252,7 @@ public class PFab : MonoBehaviour {
             else
             {
             Busy = false;
-                int Kills = 0;
-                Kills = result.Statistics.Find(x => x.StatisticName == "KillsTotal").Value;
+                int Kills = result.Statistics.Find(x => x.StatisticName == "KillsTotal").Value;
 			}
 
         }, (error) =>
@@ -351,7 +350,7 @@ public class PFab : MonoBehaviour {
 	{
 		if (PlayerPrefs.HasKey("name") && (PlayerPrefs.GetString("name") != string.Empty))
 		{
-			Debug.Log("Not First run" + (PlayerPrefs.GetString("name")).ToString());
+			Debug.Log("Not First run" + PlayerPrefs.GetString("name"));
 			Lobby.Instance.playerName = PlayerPrefs.GetString("name");
 			Lobby.Instance.playerPassw = PlayerPrefs.GetString("passw");
 			return true;
@@ -1370,10 +1369,8 @@ public class PFab : MonoBehaviour {
 		TouchController.Instance.GetZone(12).Disable();
 		TouchController.Instance.GetZone(11).Disable();
 
-		int Crystals = 0;
-		int Bucks = 0;
-		Bucks = PlayerPrefs.GetInt("cash") + PlayerPrefs.GetInt("addcash");
-		Crystals = PlayerPrefs.GetInt("crystals");
+		int Bucks = PlayerPrefs.GetInt("cash") + PlayerPrefs.GetInt("addcash");
+		int Crystals = PlayerPrefs.GetInt("crystals");
 			if (WepItem)
 			{
 				if (1 <= Crystals)
@@ -1509,8 +1506,6 @@ public class PFab : MonoBehaviour {
 
         if (cB.AllGetAwards != null && cB.AllGetAwards.Length > 0)
         {
-            GameObject[] buyMenuPrefabs = Resources.LoadAll<GameObject>("Awards");
-
             foreach (string award in cB.AllGetAwards)
             {
                 PlayerPrefs.SetString(award, award);
@@ -1528,18 +1523,18 @@ public class PFab : MonoBehaviour {
 	public string SetAllPlayerPrefs(int clrStats = 0)
 	{
         Debug.Log("Start save Prefs ");
-        CBPlayer PlayerStats = new CBPlayer();
+        CBPlayer profile = new CBPlayer();
 
-		PlayerStats.plName = Lobby.Instance.playerName;
+		profile.plName = Lobby.Instance.playerName;
 
-        PlayerStats.XP = PlayerPrefs.GetInt("xp");
+        profile.XP = PlayerPrefs.GetInt("xp");
 
 		if (clrStats == 1)
 		{
-			PlayerStats.Kills = 0;
-			PlayerStats.Deaths = 0;
-			PlayerStats.HeadSH = 0;
-			PlayerStats.Rounds = 0;
+			profile.Kills = 0;
+			profile.Deaths = 0;
+			profile.HeadSH = 0;
+			profile.Rounds = 0;
 			PlayerPrefs.SetInt("kills", 0);
 			PlayerPrefs.SetInt("deaths", 0);
 			PlayerPrefs.SetInt("headshots", 0);
@@ -1547,25 +1542,25 @@ public class PFab : MonoBehaviour {
 		}
 		else
 		{
-			PlayerStats.Kills = PlayerPrefs.GetInt("kills");
-			PlayerStats.Deaths = PlayerPrefs.GetInt("deaths");
-			PlayerStats.HeadSH = PlayerPrefs.GetInt("headshots");
-			PlayerStats.Rounds = PlayerPrefs.GetInt("won");
+			profile.Kills = PlayerPrefs.GetInt("kills");
+			profile.Deaths = PlayerPrefs.GetInt("deaths");
+			profile.HeadSH = PlayerPrefs.GetInt("headshots");
+			profile.Rounds = PlayerPrefs.GetInt("won");
 		}
 
-        PlayerStats.GraphQual = PlayerPrefs.GetInt("GFX");
-        PlayerStats.Sound = PlayerPrefs.GetInt("music");
-        PlayerStats.Volume = PlayerPrefs.GetFloat("vol");
-        PlayerStats.Sensetive = PlayerPrefs.GetFloat("mouse");
-        PlayerStats.AD = PlayerPrefs.GetInt("Rec");
-        PlayerStats.Feedback = PlayerPrefs.GetInt("Feedback");
+        profile.GraphQual = PlayerPrefs.GetInt("GFX");
+        profile.Sound = PlayerPrefs.GetInt("music");
+        profile.Volume = PlayerPrefs.GetFloat("vol");
+        profile.Sensetive = PlayerPrefs.GetFloat("mouse");
+        profile.AD = PlayerPrefs.GetInt("Rec");
+        profile.Feedback = PlayerPrefs.GetInt("Feedback");
         if (PlayerPrefs.HasKey("ABCurrent"))
         {
-            PlayerStats.ABCurrent = PlayerPrefs.GetInt("ABCurrent");
+            profile.ABCurrent = PlayerPrefs.GetInt("ABCurrent");
         }
         if (PlayerPrefs.HasKey("ABMax"))
         {
-            PlayerStats.ABMax = PlayerPrefs.GetInt("ABMax");
+            profile.ABMax = PlayerPrefs.GetInt("ABMax");
         }
 
         List<string> tempString = new List<string>();
@@ -1573,8 +1568,8 @@ public class PFab : MonoBehaviour {
         List<string> tempWepString = new List<string>();
         List<string> tempCarString = new List<string>();
         List<int> tempCarLife = new List<int>();
-        List<string> tempArmorString = new List<string>();
-        List<string> tempArmorValString = new List<string>();
+        List<string> tempCarItemString = new List<string>();
+        List<string> tempCarItemValString = new List<string>();
         List<string> tempAward = new List<string>();
 
         foreach (NetworkCar car in Lobby.Instance.Cars)
@@ -1602,10 +1597,10 @@ public class PFab : MonoBehaviour {
                         tempCarString.Add(car.prefabName + Upgrade.prefabName);
                         tempCarLife.Add(1);
                     }
-                    if (PlayerPrefs.HasKey(car.prefabName + Upgrade.type) && !tempArmorString.Exists(x => x == car.prefabName + Upgrade.type))
+                    if (PlayerPrefs.HasKey(car.prefabName + Upgrade.type) && !tempCarItemString.Exists(x => x == car.prefabName + Upgrade.type))
                     {
-                        tempArmorString.Add(car.prefabName + Upgrade.type);
-                        tempArmorValString.Add(PlayerPrefs.GetString(car.prefabName + Upgrade.type));
+                        tempCarItemString.Add(car.prefabName + Upgrade.type);
+                        tempCarItemValString.Add(PlayerPrefs.GetString(car.prefabName + Upgrade.type));
                     }
 
             }
@@ -1762,11 +1757,11 @@ public class PFab : MonoBehaviour {
 					tempWepString.Add(skin.Name + "owns");
 				}
 			}
-			foreach (ArmorItem skin in classCos.Equipments)
+			foreach (ArmorItem armor in classCos.Equipments)
 			{
-				if (PlayerPrefs.HasKey(skin.Name + "owns") && !tempWepString.Exists(x => x == skin.Name + "owns"))
+				if (PlayerPrefs.HasKey(armor.Name + "owns") && !tempWepString.Exists(x => x == armor.Name + "owns"))
 				{
-					tempWepString.Add(skin.Name + "owns");
+					tempWepString.Add(armor.Name + "owns");
 				}
 			}
 		}
@@ -1780,11 +1775,11 @@ public class PFab : MonoBehaviour {
 					tempWepString.Add(skin.Name + "owns");
 				}
 			}
-			foreach (ArmorItem skin in classCos.Equipments)
+			foreach (ArmorItem armor in classCos.Equipments)
 			{
-				if (PlayerPrefs.HasKey(skin.Name + "owns") && !tempWepString.Exists(x => x == skin.Name + "owns"))
+				if (PlayerPrefs.HasKey(armor.Name + "owns") && !tempWepString.Exists(x => x == armor.Name + "owns"))
 				{
-					tempWepString.Add(skin.Name + "owns");
+					tempWepString.Add(armor.Name + "owns");
 				}
 			}
 
@@ -1840,55 +1835,54 @@ public class PFab : MonoBehaviour {
 			}
 		}
 
-		PlayerStats.AllItems = new string[tempString.Count];
+		profile.AllItems = new string[tempString.Count];
 		for (int i = 0; i <= tempString.Count - 1; i++)
 		{
-			PlayerStats.AllItems[i] = tempString[i];
+			profile.AllItems[i] = tempString[i];
 		}
 
-		PlayerStats.AllItemValues = new string[tempValString.Count];
+		profile.AllItemValues = new string[tempValString.Count];
 		for (int i = 0; i <= tempValString.Count - 1; i++)
 		{
-			PlayerStats.AllItemValues[i] = tempValString[i];
+			profile.AllItemValues[i] = tempValString[i];
 		}
 
-		PlayerStats.AllWeapItems = new string[tempWepString.Count];
+		profile.AllWeapItems = new string[tempWepString.Count];
 		for (int i = 0; i <= tempWepString.Count - 1; i++)
 		{
-			PlayerStats.AllWeapItems[i] = tempWepString[i];
+			profile.AllWeapItems[i] = tempWepString[i];
 		}
 
-		PlayerStats.AllCars = new string[tempCarString.Count];
+		profile.AllCars = new string[tempCarString.Count];
 		for (int i = 0; i <= tempCarString.Count - 1; i++)
 		{
-			PlayerStats.AllCars[i] = tempCarString[i];
+			profile.AllCars[i] = tempCarString[i];
 		}
 
-		PlayerStats.AllCarsLife = new int[tempCarLife.Count];
+		profile.AllCarsLife = new int[tempCarLife.Count];
 		for (int i = 0; i <= tempCarLife.Count - 1; i++)
 		{
-			PlayerStats.AllCarsLife[i] = tempCarLife[i];
+			profile.AllCarsLife[i] = tempCarLife[i];
 		}
 
-		PlayerStats.AllCarItems = new string[tempArmorString.Count];
-		for (int i = 0; i <= tempArmorString.Count - 1; i++)
+		profile.AllCarItems = new string[tempCarItemString.Count];
+		for (int i = 0; i <= tempCarItemString.Count - 1; i++)
 		{
-			PlayerStats.AllCarItems[i] = tempArmorString[i];
+			profile.AllCarItems[i] = tempCarItemString[i];
 		}
 
-		PlayerStats.AllCarItemsValues = new string[tempArmorValString.Count];
-		for (int i = 0; i <= tempArmorValString.Count - 1; i++)
+		profile.AllCarItemsValues = new string[tempCarItemValString.Count];
+		for (int i = 0; i <= tempCarItemValString.Count - 1; i++)
 		{
-			PlayerStats.AllCarItemsValues[i] = tempArmorValString[i];
+			profile.AllCarItemsValues[i] = tempCarItemValString[i];
 		}
 
-        PlayerStats.AllGetAwards = new string[tempAward.Count];
+        profile.AllGetAwards = new string[tempAward.Count];
         for (int i = 0; i <= tempAward.Count - 1; i++)
         {
-            PlayerStats.AllGetAwards[i] = tempAward[i];
+            profile.AllGetAwards[i] = tempAward[i];
         }
 
-        string json = JsonUtility.ToJson(PlayerStats);
-		return json;
+        return JsonUtility.ToJson(profile);
 	}
 }
