@@ -268,18 +268,18 @@ public class ArmorShop : UIElement {
 	/// weight by 150. For example, a helmet with +20 life, 15 protection and 5 weight gives fills
 	/// of 120/250 = 0.48, 15/250 = 0.06 and 85/150 ≈ 0.57. Image.fillAmount clamps values to 0..1.
 	/// </summary>
-	void UpdateTotalArmorParam(List<ArmorItem> selectedWep)
+	void UpdateTotalArmorParam(List<ArmorItem> selectedArm)
 	{
-		if (selectedWep.Count > 0)
+		if (selectedArm.Count > 0)
 		{
 			float TempHealth = 100;
 			float TempDefence = 0;
 			float TempWeight = 80;
-			for (int i = 0; i < selectedWep.Count; i++)
+			for (int i = 0; i < selectedArm.Count; i++)
 			{
-				TempHealth += selectedWep[i].AddHealth;
-				TempDefence += selectedWep[i].Protection;
-				TempWeight += selectedWep[i].Weighth;
+				TempHealth += selectedArm[i].AddHealth;
+				TempDefence += selectedArm[i].Protection;
+				TempWeight += selectedArm[i].Weighth;
 			}
 			if (Lang.Selected == Language.RU)
 			{

@@ -153,11 +153,11 @@ public class LeaderBoard : MonoBehaviour
         MyPosition = pos;
     }
 
-    public void GetLeaderboard(int minValue, int numStrings) {
+    public void GetLeaderboard(int startPosition, int rowCount) {
         var request = new GetLeaderboardRequest {
             StatisticName = "KillsTotal",
-            StartPosition = minValue,
-            MaxResultsCount = numStrings
+            StartPosition = startPosition,
+            MaxResultsCount = rowCount
         };
 
         PlayFabClientAPI.GetLeaderboard(request, result => {
