@@ -195,41 +195,41 @@ public class CasePanel : UIElement {
 			PlayerPrefs.SetInt("addcash", _cash);
 			PlayerPrefs.SetInt("xp", PlayerPrefs.GetInt("xp") + _xp);
 
-			wepItem temp = null;
+			wepItem gun = null;
 			// Makes up to guns.Length random draws, with repeats, looking for a gun the player
 			// owns. The draws can miss an owned gun, and with no hit guns[0] is used even if it is
 			// not owned.
 			for (int i = 0; i < Lobby.Instance.guns.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
-				if(PlayerPrefs.HasKey(Lobby.Instance.guns[_val1].prefabName+"owns"))
+				int index = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
+				if(PlayerPrefs.HasKey(Lobby.Instance.guns[index].prefabName+"owns"))
 				{
-					temp =Lobby.Instance.guns[_val1];
+					gun =Lobby.Instance.guns[index];
 					break;
 				}
 
 			}
-			if(temp == null) temp = Lobby.Instance.guns[0];
+			if(gun == null) gun = Lobby.Instance.guns[0];
 
-			skinItem temp2 = null;
+			skinItem prizeSkin = null;
 
 			// Uses the same retry pattern to find a skin not yet unlocked on that gun. The
 			// fallback LVL1PrizeSkin[0] may already be unlocked, so the grant can add nothing new.
 			for (int i = 0; i < LVL1PrizeSkin.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,LVL1PrizeSkin.Length);
-				if(!PlayerPrefs.HasKey(temp.prefabName+LVL1PrizeSkin[_val1].name))
+				int index = UnityEngine.Random.Range(0,LVL1PrizeSkin.Length);
+				if(!PlayerPrefs.HasKey(gun.prefabName+LVL1PrizeSkin[index].name))
 				{
-					temp2 =LVL1PrizeSkin[_val1];
+					prizeSkin =LVL1PrizeSkin[index];
 					break;
 				}
 			}
-			if(temp2 == null) temp2 = LVL1PrizeSkin[0];
+			if(prizeSkin == null) prizeSkin = LVL1PrizeSkin[0];
 
 			// The int flag unlocks the skin for this gun. The string stores the skin under the
 			// gun's key for that skin type, replacing whichever skin was stored there before.
-			PlayerPrefs.SetInt(temp.prefabName+temp2.name, 1);
-			PlayerPrefs.SetString(temp.prefabName+temp2.type, temp2.name);
+			PlayerPrefs.SetInt(gun.prefabName+prizeSkin.name, 1);
+			PlayerPrefs.SetString(gun.prefabName+prizeSkin.type, prizeSkin.name);
 
 			PFab.Instance.SavePlayerStats();
 
@@ -243,14 +243,14 @@ public class CasePanel : UIElement {
 			ClearPrizeCaseContainer ();
 			GameObject go = Instantiate (PrizeCasePrefab);
 			go.transform.SetParent (PrizeCaseContainer.transform, false);
-			go.GetComponentInChildren<RawImage> ().texture = temp2.icon;
+			go.GetComponentInChildren<RawImage> ().texture = prizeSkin.icon;
 
 			GameObject go2 = Instantiate (PrizeCaseDescriptionPrefab);
 			go2.transform.SetParent (PrizeCaseContainer.transform, false);
-			go2.GetComponentInChildren<RawImage> ().texture = temp.icon;
+			go2.GetComponentInChildren<RawImage> ().texture = gun.icon;
 			if (Lang.Selected == Language.RU) {
 				// Only Russian overrides the label; other languages keep the prefab's text.
-				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
+				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + gun.displayName;
 			}
 
 		}
@@ -260,26 +260,26 @@ public class CasePanel : UIElement {
 			// skin.
 			if (Random.Range (0, 10) > 5) {
 
-				wepItem temp = null;
+				wepItem prizeWep = null;
 
 	
 				for (int i = 0; i < LVL1PrizeWeps.Length; i++) 
 				{
-					int _val1 = UnityEngine.Random.Range(0,LVL1PrizeWeps.Length);
-					if(!PlayerPrefs.HasKey(LVL1PrizeWeps[_val1].prefabName+"owns"))
+					int index = UnityEngine.Random.Range(0,LVL1PrizeWeps.Length);
+					if(!PlayerPrefs.HasKey(LVL1PrizeWeps[index].prefabName+"owns"))
 					{
-						temp = LVL1PrizeWeps[_val1];
+						prizeWep = LVL1PrizeWeps[index];
 						break;
 					}
 				}
 				// The fallback may be a weapon already owned. Setting the flag again leaves
 				// ownership as it was.
-				if(temp == null) temp = LVL1PrizeWeps[0];
-				PlayerPrefs.SetInt (temp.prefabName + "owns", 1);
+				if(prizeWep == null) prizeWep = LVL1PrizeWeps[0];
+				PlayerPrefs.SetInt (prizeWep.prefabName + "owns", 1);
 
 				// A won infantry weapon also becomes the selected infantry weapon.
-				if (temp.classWep == ClassWeapoon.Infantry) {
-					PlayerPrefs.SetString ("Infantrywep", temp.prefabName);
+				if (prizeWep.classWep == ClassWeapoon.Infantry) {
+					PlayerPrefs.SetString ("Infantrywep", prizeWep.prefabName);
 				}
 
 				PFab.Instance.SavePlayerStats ();
@@ -289,42 +289,42 @@ public class CasePanel : UIElement {
 				ClearPrizeCaseContainer();
 				GameObject go = Instantiate (PrizeCasePrefab);
 				go.transform.SetParent (PrizeCaseContainer.transform, false);
-				go.GetComponentInChildren<RawImage> ().texture = temp.icon;
+				go.GetComponentInChildren<RawImage> ().texture = prizeWep.icon;
 
-				WeaponShop.Instance.PreviewWep (temp);
+				WeaponShop.Instance.PreviewWep (prizeWep);
 
 			} else {
 
 				ClearPrizeCaseContainer();
-				wepItem temp = null;
+				wepItem gun = null;
 
 				for (int i = 0; i < Lobby.Instance.guns.Length; i++) 
 				{
-					int _val1 = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
-					if(PlayerPrefs.HasKey(Lobby.Instance.guns[_val1].prefabName+"owns"))
+					int index = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
+					if(PlayerPrefs.HasKey(Lobby.Instance.guns[index].prefabName+"owns"))
 					{
-						temp =Lobby.Instance.guns[_val1];
+						gun =Lobby.Instance.guns[index];
 						break;
 					}
 
 				}
-				if(temp== null) temp = Lobby.Instance.guns[0];
+				if(gun== null) gun = Lobby.Instance.guns[0];
 
-				skinItem temp2 = null;
+				skinItem prizeSkin = null;
 
 				for (int i = 0; i < LVL1PrizeSkin.Length; i++) 
 				{
-					int _val1 = UnityEngine.Random.Range(0,LVL1PrizeSkin.Length);
-					if(!PlayerPrefs.HasKey(temp.prefabName+LVL1PrizeSkin[_val1].name))
+					int index = UnityEngine.Random.Range(0,LVL1PrizeSkin.Length);
+					if(!PlayerPrefs.HasKey(gun.prefabName+LVL1PrizeSkin[index].name))
 					{
-						temp2 =LVL1PrizeSkin[_val1];
+						prizeSkin =LVL1PrizeSkin[index];
 						break;
 					}
 				}
-				if(temp2 == null) temp2 = LVL1PrizeSkin[0];
+				if(prizeSkin == null) prizeSkin = LVL1PrizeSkin[0];
 
-				PlayerPrefs.SetInt (temp.prefabName + temp2.name, 1);
-				PlayerPrefs.SetString (temp.prefabName + temp2.type, temp2.name);
+				PlayerPrefs.SetInt (gun.prefabName + prizeSkin.name, 1);
+				PlayerPrefs.SetString (gun.prefabName + prizeSkin.type, prizeSkin.name);
 
 				PFab.Instance.SavePlayerStats ();
 
@@ -332,13 +332,13 @@ public class CasePanel : UIElement {
 
 				GameObject go = Instantiate (PrizeCasePrefab);
 				go.transform.SetParent (PrizeCaseContainer.transform, false);
-				go.GetComponentInChildren<RawImage> ().texture = temp2.icon;
+				go.GetComponentInChildren<RawImage> ().texture = prizeSkin.icon;
 
 				GameObject go2 = Instantiate (PrizeCaseDescriptionPrefab);
 				go2.transform.SetParent (PrizeCaseContainer.transform, false);
-				go2.GetComponentInChildren<RawImage> ().texture = temp.icon;
+				go2.GetComponentInChildren<RawImage> ().texture = gun.icon;
 				if (Lang.Selected == Language.RU) {
-					go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
+					go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + gun.displayName;
 				}
 
 			}
@@ -349,35 +349,35 @@ public class CasePanel : UIElement {
 			// Tier 20 gives a LVL2 skin for an owned gun plus a LVL1 weapon, all shown in the same
 			// container.
 			ClearPrizeCaseContainer();
-			wepItem temp = null;
+			wepItem gun = null;
 
 			for (int i = 0; i < Lobby.Instance.guns.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
-				if(PlayerPrefs.HasKey(Lobby.Instance.guns[_val1].prefabName+"owns"))
+				int index = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
+				if(PlayerPrefs.HasKey(Lobby.Instance.guns[index].prefabName+"owns"))
 				{
-					temp =Lobby.Instance.guns[_val1];
+					gun =Lobby.Instance.guns[index];
 					break;
 				}
 
 			}
-			if(temp== null) temp = Lobby.Instance.guns[0];
+			if(gun== null) gun = Lobby.Instance.guns[0];
 
-			skinItem temp2 = null;
+			skinItem prizeSkin = null;
 
 			for (int i = 0; i < LVL2PrizeSkin.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,LVL2PrizeSkin.Length);
-				if(!PlayerPrefs.HasKey(temp.prefabName+LVL2PrizeSkin[_val1].name))
+				int index = UnityEngine.Random.Range(0,LVL2PrizeSkin.Length);
+				if(!PlayerPrefs.HasKey(gun.prefabName+LVL2PrizeSkin[index].name))
 				{
-					temp2 =LVL2PrizeSkin[_val1];
+					prizeSkin =LVL2PrizeSkin[index];
 					break;
 				}
 			}
-			if(temp2 == null) temp2 = LVL2PrizeSkin[0];
+			if(prizeSkin == null) prizeSkin = LVL2PrizeSkin[0];
 
-			PlayerPrefs.SetInt (temp.prefabName + temp2.name, 1);
-			PlayerPrefs.SetString (temp.prefabName + temp2.type, temp2.name);
+			PlayerPrefs.SetInt (gun.prefabName + prizeSkin.name, 1);
+			PlayerPrefs.SetString (gun.prefabName + prizeSkin.type, prizeSkin.name);
 
 			PFab.Instance.SavePlayerStats ();
 
@@ -385,31 +385,31 @@ public class CasePanel : UIElement {
 
 			GameObject go = Instantiate (PrizeCasePrefab);
 			go.transform.SetParent (PrizeCaseContainer.transform, false);
-			go.GetComponentInChildren<RawImage> ().texture = temp2.icon;
+			go.GetComponentInChildren<RawImage> ().texture = prizeSkin.icon;
 
 			GameObject go2 = Instantiate (PrizeCaseDescriptionPrefab);
 			go2.transform.SetParent (PrizeCaseContainer.transform, false);
-			go2.GetComponentInChildren<RawImage> ().texture = temp.icon;
+			go2.GetComponentInChildren<RawImage> ().texture = gun.icon;
 			if (Lang.Selected == Language.RU) {
-				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
+				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + gun.displayName;
 			}
 
-			wepItem temp3 = null;
+			wepItem prizeWep = null;
 
 			for (int i = 0; i < LVL1PrizeWeps.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,LVL1PrizeWeps.Length);
-				if(!PlayerPrefs.HasKey(LVL1PrizeWeps[_val1].prefabName+"owns"))
+				int index = UnityEngine.Random.Range(0,LVL1PrizeWeps.Length);
+				if(!PlayerPrefs.HasKey(LVL1PrizeWeps[index].prefabName+"owns"))
 				{
-					temp3 = LVL1PrizeWeps[_val1];
+					prizeWep = LVL1PrizeWeps[index];
 					break;
 				}
 			}
-			if(temp3== null) temp3 = LVL1PrizeWeps[0];
-			PlayerPrefs.SetInt (temp3.prefabName + "owns", 1);
+			if(prizeWep== null) prizeWep = LVL1PrizeWeps[0];
+			PlayerPrefs.SetInt (prizeWep.prefabName + "owns", 1);
 
-			if (temp3.classWep == ClassWeapoon.Infantry) {
-				PlayerPrefs.SetString ("Infantrywep", temp3.prefabName);
+			if (prizeWep.classWep == ClassWeapoon.Infantry) {
+				PlayerPrefs.SetString ("Infantrywep", prizeWep.prefabName);
 			}
 
 			PFab.Instance.SavePlayerStats ();
@@ -417,9 +417,9 @@ public class CasePanel : UIElement {
 
 			GameObject go3 = Instantiate (PrizeCasePrefab);
 			go3.transform.SetParent (PrizeCaseContainer.transform, false);
-			go3.GetComponentInChildren<RawImage> ().texture = temp3.icon;
+			go3.GetComponentInChildren<RawImage> ().texture = prizeWep.icon;
 
-			WeaponShop.Instance.PreviewWep (temp3);
+			WeaponShop.Instance.PreviewWep (prizeWep);
 
 		}
 
@@ -428,65 +428,65 @@ public class CasePanel : UIElement {
 
 			ClearPrizeCaseContainer ();
 
-			wepItem temp = null;
+			wepItem gun = null;
 
 			for (int i = 0; i < Lobby.Instance.guns.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
-				if(PlayerPrefs.HasKey(Lobby.Instance.guns[_val1].prefabName+"owns"))
+				int index = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
+				if(PlayerPrefs.HasKey(Lobby.Instance.guns[index].prefabName+"owns"))
 				{
-					temp =Lobby.Instance.guns[_val1];
+					gun =Lobby.Instance.guns[index];
 					break;
 				}
 
 			}
-			if(temp== null) temp = Lobby.Instance.guns[0];
+			if(gun== null) gun = Lobby.Instance.guns[0];
 
-			skinItem temp2 = null;
+			skinItem prizeSkin = null;
 
 			for (int i = 0; i < LVL2PrizeSkin.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,LVL2PrizeSkin.Length);
-				if(!PlayerPrefs.HasKey(temp.prefabName+LVL2PrizeSkin[_val1].name))
+				int index = UnityEngine.Random.Range(0,LVL2PrizeSkin.Length);
+				if(!PlayerPrefs.HasKey(gun.prefabName+LVL2PrizeSkin[index].name))
 				{
-					temp2 =LVL2PrizeSkin[_val1];
+					prizeSkin =LVL2PrizeSkin[index];
 					break;
 				}
 			}
-			if(temp2 == null) temp2 = LVL2PrizeSkin[0];
+			if(prizeSkin == null) prizeSkin = LVL2PrizeSkin[0];
 
-			PlayerPrefs.SetInt (temp.prefabName + temp2.name, 1);
-			PlayerPrefs.SetString (temp.prefabName + temp2.type, temp2.name);
+			PlayerPrefs.SetInt (gun.prefabName + prizeSkin.name, 1);
+			PlayerPrefs.SetString (gun.prefabName + prizeSkin.type, prizeSkin.name);
 
 			PrizeCaseDescription.text = string.Empty;
 
 			GameObject go = Instantiate (PrizeCasePrefab);
 			go.transform.SetParent (PrizeCaseContainer.transform, false);
-			go.GetComponentInChildren<RawImage> ().texture = temp2.icon;
+			go.GetComponentInChildren<RawImage> ().texture = prizeSkin.icon;
 
 			GameObject go2 = Instantiate (PrizeCaseDescriptionPrefab);
 			go2.transform.SetParent (PrizeCaseContainer.transform, false);
-			go2.GetComponentInChildren<RawImage> ().texture = temp.icon;
+			go2.GetComponentInChildren<RawImage> ().texture = gun.icon;
 			if (Lang.Selected == Language.RU) {
-				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
+				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + gun.displayName;
 			}
 
-			wepItem temp3 = null;
+			wepItem prizeWep = null;
 
 			for (int i = 0; i < LVL2PrizeWeps.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,LVL2PrizeWeps.Length);
-				if(!PlayerPrefs.HasKey(LVL2PrizeWeps[_val1].prefabName+"owns"))
+				int index = UnityEngine.Random.Range(0,LVL2PrizeWeps.Length);
+				if(!PlayerPrefs.HasKey(LVL2PrizeWeps[index].prefabName+"owns"))
 				{
-					temp3 = LVL2PrizeWeps[_val1];
+					prizeWep = LVL2PrizeWeps[index];
 					break;
 				}
 			}
-			if(temp3== null) temp3 = LVL2PrizeWeps[0];
-			PlayerPrefs.SetInt (temp3.prefabName + "owns", 1);
+			if(prizeWep== null) prizeWep = LVL2PrizeWeps[0];
+			PlayerPrefs.SetInt (prizeWep.prefabName + "owns", 1);
 
-			if (temp3.classWep == ClassWeapoon.Infantry) {
-				PlayerPrefs.SetString ("Infantrywep", temp3.prefabName);
+			if (prizeWep.classWep == ClassWeapoon.Infantry) {
+				PlayerPrefs.SetString ("Infantrywep", prizeWep.prefabName);
 			}
 
 			PFab.Instance.SavePlayerStats ();
@@ -494,26 +494,26 @@ public class CasePanel : UIElement {
 
 			GameObject go3 = Instantiate (PrizeCasePrefab);
 			go3.transform.SetParent (PrizeCaseContainer.transform, false);
-			go3.GetComponentInChildren<RawImage> ().texture = temp3.icon;
+			go3.GetComponentInChildren<RawImage> ().texture = prizeWep.icon;
 
-			// Cash is 5000..9999 and XP is 500..1999. These keys are written after the save at
-			// 456, so the save at 477 is the one that persists them.
-			int _cash1 = UnityEngine.Random.Range (5000, 10000);
-			int _xp1 = UnityEngine.Random.Range (500, 2000);
+			// Cash is 5000..9999 and XP is 500..1999. These keys are written after the first save,
+			// so the second save is the one that persists them.
+			int _cash = UnityEngine.Random.Range (5000, 10000);
+			int _xp = UnityEngine.Random.Range (500, 2000);
 
-			PlayerPrefs.SetInt("addcash", _cash1);
-			PlayerPrefs.SetInt("xp", PlayerPrefs.GetInt("xp") + _xp1);
+			PlayerPrefs.SetInt("addcash", _cash);
+			PlayerPrefs.SetInt("xp", PlayerPrefs.GetInt("xp") + _xp);
 
 			if (Lang.Selected == Language.RU) {
 				PrizeCaseCaption.text = "НАГРАДА: ";
-				PrizeCaseDescription.text = _xp1 + " ОПЫТА.    " + _cash1 + " КРЕДИТОВ.";
+				PrizeCaseDescription.text = _xp + " ОПЫТА.    " + _cash + " КРЕДИТОВ.";
 			} else {
-				PrizeCaseDescription.text = _xp1 + " XP.    " + _cash1 + " CASH.";
+				PrizeCaseDescription.text = _xp + " XP.    " + _cash + " CASH.";
 			}
 
 
 			PFab.Instance.SavePlayerStats ();
-			WeaponShop.Instance.PreviewWep(temp3);
+			WeaponShop.Instance.PreviewWep(prizeWep);
 
 		}
 
@@ -523,62 +523,62 @@ public class CasePanel : UIElement {
 
 			ClearPrizeCaseContainer ();
 
-			wepItem temp = null;
+			wepItem gun = null;
 
 			for (int i = 0; i < Lobby.Instance.guns.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
-				if(PlayerPrefs.HasKey(Lobby.Instance.guns[_val1].prefabName+"owns"))
+				int index = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
+				if(PlayerPrefs.HasKey(Lobby.Instance.guns[index].prefabName+"owns"))
 				{
-					temp =Lobby.Instance.guns[_val1];
+					gun =Lobby.Instance.guns[index];
 					break;
 				}
 
 			}
-			if(temp== null) temp = Lobby.Instance.guns[0];
+			if(gun== null) gun = Lobby.Instance.guns[0];
 
-			skinItem temp2 = null;
+			skinItem prizeSkin = null;
 
 			for (int i = 0; i < LVL3PrizeSkin.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,LVL3PrizeSkin.Length);
-				if(!PlayerPrefs.HasKey(temp.prefabName+LVL3PrizeSkin[_val1].name))
+				int index = UnityEngine.Random.Range(0,LVL3PrizeSkin.Length);
+				if(!PlayerPrefs.HasKey(gun.prefabName+LVL3PrizeSkin[index].name))
 				{
-					temp2 =LVL3PrizeSkin[_val1];
+					prizeSkin =LVL3PrizeSkin[index];
 					break;
 				}
 			}
-			if(temp2 == null) temp2 = LVL3PrizeSkin[0];
+			if(prizeSkin == null) prizeSkin = LVL3PrizeSkin[0];
 
-			PlayerPrefs.SetInt (temp.prefabName + temp2.name, 1);
-			PlayerPrefs.SetString (temp.prefabName + temp2.type, temp2.name);
+			PlayerPrefs.SetInt (gun.prefabName + prizeSkin.name, 1);
+			PlayerPrefs.SetString (gun.prefabName + prizeSkin.type, prizeSkin.name);
 
 			PrizeCaseDescription.text = string.Empty;
 
 			GameObject go = Instantiate (PrizeCasePrefab);
 			go.transform.SetParent (PrizeCaseContainer.transform, false);
-			go.GetComponentInChildren<RawImage> ().texture = temp2.icon;
+			go.GetComponentInChildren<RawImage> ().texture = prizeSkin.icon;
 
 			GameObject go2 = Instantiate (PrizeCaseDescriptionPrefab);
 			go2.transform.SetParent (PrizeCaseContainer.transform, false);
-			go2.GetComponentInChildren<RawImage> ().texture = temp.icon;
+			go2.GetComponentInChildren<RawImage> ().texture = gun.icon;
 
-			wepItem temp3 = null;
+			wepItem prizeWep = null;
 
 			for (int i = 0; i < LVL3PrizeWeps.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,LVL3PrizeWeps.Length);
-				if(!PlayerPrefs.HasKey(LVL3PrizeWeps[_val1].prefabName+"owns"))
+				int index = UnityEngine.Random.Range(0,LVL3PrizeWeps.Length);
+				if(!PlayerPrefs.HasKey(LVL3PrizeWeps[index].prefabName+"owns"))
 				{
-					temp3 = LVL3PrizeWeps[_val1];
+					prizeWep = LVL3PrizeWeps[index];
 					break;
 				}
 			}
-			if(temp3== null) temp3 = LVL3PrizeWeps[0];
-			PlayerPrefs.SetInt (temp3.prefabName + "owns", 1);
+			if(prizeWep== null) prizeWep = LVL3PrizeWeps[0];
+			PlayerPrefs.SetInt (prizeWep.prefabName + "owns", 1);
 
-			if (temp3.classWep == ClassWeapoon.Infantry) {
-				PlayerPrefs.SetString ("Infantrywep", temp3.prefabName);
+			if (prizeWep.classWep == ClassWeapoon.Infantry) {
+				PlayerPrefs.SetString ("Infantrywep", prizeWep.prefabName);
 			}
 
 			PFab.Instance.SavePlayerStats ();
@@ -586,24 +586,24 @@ public class CasePanel : UIElement {
 
 			GameObject go3 = Instantiate (PrizeCasePrefab);
 			go3.transform.SetParent (PrizeCaseContainer.transform, false);
-			go3.GetComponentInChildren<RawImage> ().texture = temp3.icon;
+			go3.GetComponentInChildren<RawImage> ().texture = prizeWep.icon;
 
 			if (Lang.Selected == Language.RU) {
-				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
+				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + gun.displayName;
 			}
 
-			int _cash2 = UnityEngine.Random.Range (10000, 100000);
-			int _xp2 = UnityEngine.Random.Range (5000, 50000);
+			int _cash = UnityEngine.Random.Range (10000, 100000);
+			int _xp = UnityEngine.Random.Range (5000, 50000);
 			int _iron = UnityEngine.Random.Range (100, 300);
 
-			PlayerPrefs.SetInt("addcash", _cash2);
-			PlayerPrefs.SetInt("xp", PlayerPrefs.GetInt("xp") + _xp2);
+			PlayerPrefs.SetInt("addcash", _cash);
+			PlayerPrefs.SetInt("xp", PlayerPrefs.GetInt("xp") + _xp);
 
 			if (Lang.Selected == Language.RU) {
 				PrizeCaseCaption.text = "НАГРАДА: ";
-				PrizeCaseDescription.text = _xp2 + " ОПЫТА.    " + _cash2 + " КРЕДИТОВ.    " + _iron + " КРИСТАЛЛОВ!";
+				PrizeCaseDescription.text = _xp + " ОПЫТА.    " + _cash + " КРЕДИТОВ.    " + _iron + " КРИСТАЛЛОВ!";
 			} else {
-				PrizeCaseDescription.text = _xp2 + " XP.    " + _cash2 + " CASH.      " + _iron + " CRYSTALS!";
+				PrizeCaseDescription.text = _xp + " XP.    " + _cash + " CASH.      " + _iron + " CRYSTALS!";
 			}
 
 			// Crystals go through PFab, while cash and XP go through PlayerPrefs keys.
@@ -619,62 +619,62 @@ public class CasePanel : UIElement {
 
 			ClearPrizeCaseContainer ();
 
-			wepItem temp = null;
+			wepItem gun = null;
 
 			for (int i = 0; i < Lobby.Instance.guns.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
-				if(PlayerPrefs.HasKey(Lobby.Instance.guns[_val1].prefabName+"owns"))
+				int index = UnityEngine.Random.Range(0,Lobby.Instance.guns.Length);
+				if(PlayerPrefs.HasKey(Lobby.Instance.guns[index].prefabName+"owns"))
 				{
-					temp =Lobby.Instance.guns[_val1];
+					gun =Lobby.Instance.guns[index];
 					break;
 				}
 
 			}
-			if(temp== null) temp = Lobby.Instance.guns[0];
+			if(gun== null) gun = Lobby.Instance.guns[0];
 
-			skinItem temp2 = null;
+			skinItem prizeSkin = null;
 
 			for (int i = 0; i < SecretPrizeSkin.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,SecretPrizeSkin.Length);
-				if(!PlayerPrefs.HasKey(temp.prefabName+SecretPrizeSkin[_val1].name))
+				int index = UnityEngine.Random.Range(0,SecretPrizeSkin.Length);
+				if(!PlayerPrefs.HasKey(gun.prefabName+SecretPrizeSkin[index].name))
 				{
-					temp2 =SecretPrizeSkin[_val1];
+					prizeSkin =SecretPrizeSkin[index];
 					break;
 				}
 			}
-			if(temp2 == null) temp2 = SecretPrizeSkin[0];
+			if(prizeSkin == null) prizeSkin = SecretPrizeSkin[0];
 
-			PlayerPrefs.SetInt (temp.prefabName + temp2.name, 1);
-			PlayerPrefs.SetString (temp.prefabName + temp2.type, temp2.name);
+			PlayerPrefs.SetInt (gun.prefabName + prizeSkin.name, 1);
+			PlayerPrefs.SetString (gun.prefabName + prizeSkin.type, prizeSkin.name);
 
 			PrizeCaseDescription.text = string.Empty;
 
 			GameObject go = Instantiate (PrizeCasePrefab);
 			go.transform.SetParent (PrizeCaseContainer.transform, false);
-			go.GetComponentInChildren<RawImage> ().texture = temp2.icon;
+			go.GetComponentInChildren<RawImage> ().texture = prizeSkin.icon;
 
 			GameObject go2 = Instantiate (PrizeCaseDescriptionPrefab);
 			go2.transform.SetParent (PrizeCaseContainer.transform, false);
-			go2.GetComponentInChildren<RawImage> ().texture = temp.icon;
+			go2.GetComponentInChildren<RawImage> ().texture = gun.icon;
 
-			wepItem temp3 = null;
+			wepItem prizeWep = null;
 
 			for (int i = 0; i < SecretPrizeWeps.Length; i++) 
 			{
-				int _val1 = UnityEngine.Random.Range(0,SecretPrizeWeps.Length);
-				if(!PlayerPrefs.HasKey(SecretPrizeWeps[_val1].prefabName+"owns"))
+				int index = UnityEngine.Random.Range(0,SecretPrizeWeps.Length);
+				if(!PlayerPrefs.HasKey(SecretPrizeWeps[index].prefabName+"owns"))
 				{
-					temp3 = SecretPrizeWeps[_val1];
+					prizeWep = SecretPrizeWeps[index];
 					break;
 				}
 			}
-			if(temp3== null) temp3 = SecretPrizeWeps[0];
-			PlayerPrefs.SetInt (temp3.prefabName + "owns", 1);
+			if(prizeWep== null) prizeWep = SecretPrizeWeps[0];
+			PlayerPrefs.SetInt (prizeWep.prefabName + "owns", 1);
 
-			if (temp3.classWep == ClassWeapoon.Infantry) {
-				PlayerPrefs.SetString ("Infantrywep", temp3.prefabName);
+			if (prizeWep.classWep == ClassWeapoon.Infantry) {
+				PlayerPrefs.SetString ("Infantrywep", prizeWep.prefabName);
 			}
 
 			PFab.Instance.SavePlayerStats ();
@@ -682,23 +682,23 @@ public class CasePanel : UIElement {
 
 			GameObject go3 = Instantiate (PrizeCasePrefab);
 			go3.transform.SetParent (PrizeCaseContainer.transform, false);
-			go3.GetComponentInChildren<RawImage> ().texture = temp3.icon;
+			go3.GetComponentInChildren<RawImage> ().texture = prizeWep.icon;
 
 			if (Lang.Selected == Language.RU) {
-				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + temp.displayName;
+				go2.GetComponentInChildren<Text> ().text = "ДЛЯ " + gun.displayName;
 			}
 
 
-			int _iron1 = UnityEngine.Random.Range (100, 300);
+			int _iron = UnityEngine.Random.Range (100, 300);
 
 			if (Lang.Selected == Language.RU) {
 				PrizeCaseCaption.text = "НАГРАДА: ";
-				PrizeCaseDescription.text = _iron1 + " КРИСТАЛЛОВ!";
+				PrizeCaseDescription.text = _iron + " КРИСТАЛЛОВ!";
 			} else {
-				PrizeCaseDescription.text = _iron1 + " CRYSTALS!";
+				PrizeCaseDescription.text = _iron + " CRYSTALS!";
 			}
 
-			PFab.Instance.AddIronCrystal (_iron1);
+			PFab.Instance.AddIronCrystal (_iron);
 			PFab.Instance.SavePlayerStats ();
 
 
