@@ -152,9 +152,9 @@ public class SecondaryMeleeShop : UIElement
         {
             if (item.classWep == ClassWeapoon.Secondary)
             {
-                GameObject temp = Instantiate(SelectWepPrefab);
-                temp.transform.SetParent(SelectWepPanelContainer.transform, false);
-                temp.GetComponent<ShopItem>().Wep = item;
+                GameObject instance = Instantiate(SelectWepPrefab);
+                instance.transform.SetParent(SelectWepPanelContainer.transform, false);
+                instance.GetComponent<ShopItem>().Wep = item;
             }
         }
     }
@@ -175,10 +175,10 @@ public class SecondaryMeleeShop : UIElement
             }
         }
 
-        GameObject temp = Instantiate(SelectWepPrefab);
-        temp.transform.SetParent(CurrentWepContainer.transform, false);
-        temp.GetComponent<ShopItem>().Wep = selectedWep;
-        temp.GetComponent<ShopItem>().Selected = true;
+        GameObject instance = Instantiate(SelectWepPrefab);
+        instance.transform.SetParent(CurrentWepContainer.transform, false);
+        instance.GetComponent<ShopItem>().Wep = selectedWep;
+        instance.GetComponent<ShopItem>().Selected = true;
         UpdateWepParam(selectedWep);
         PlayerStats.Instance.choosePrim(selectedWep.name);
         InitUpgrades(selectedWep);
@@ -247,10 +247,10 @@ public class SecondaryMeleeShop : UIElement
             SelectUpgradePanelContainer.GetComponent<RectTransform>().sizeDelta = new Vector2(50f * Wep.barrelAttachments.Length, 159f);
             foreach (GameObject item in Wep.barrelAttachments)
             {
-                GameObject temp = Instantiate(UpgradePrefab);
-                temp.transform.SetParent(SelectUpgradePanelContainer.transform, false);
-                temp.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
-                temp.GetComponent<ShopItem>().Wep = Wep;
+                GameObject instance = Instantiate(UpgradePrefab);
+                instance.transform.SetParent(SelectUpgradePanelContainer.transform, false);
+                instance.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
+                instance.GetComponent<ShopItem>().Wep = Wep;
             }
         }
 
@@ -260,10 +260,10 @@ public class SecondaryMeleeShop : UIElement
             SelectUpgradePanelContainer.GetComponent<RectTransform>().sizeDelta = new Vector2(50f * Wep.sightAttachments.Length, 159f);
             foreach (GameObject item in Wep.sightAttachments)
             {
-                GameObject temp = Instantiate(UpgradePrefab);
-                temp.transform.SetParent(SelectUpgradePanelContainer.transform, false);
-                temp.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
-                temp.GetComponent<ShopItem>().Wep = Wep;
+                GameObject instance = Instantiate(UpgradePrefab);
+                instance.transform.SetParent(SelectUpgradePanelContainer.transform, false);
+                instance.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
+                instance.GetComponent<ShopItem>().Wep = Wep;
             }
         }
 
@@ -273,10 +273,10 @@ public class SecondaryMeleeShop : UIElement
             SelectUpgradePanelContainer.GetComponent<RectTransform>().sizeDelta = new Vector2(50f *Wep.gearAttachments.Length, 159f);
             foreach (GameObject item in Wep.gearAttachments)
             {
-                GameObject temp = Instantiate(UpgradePrefab);
-                temp.transform.SetParent(SelectUpgradePanelContainer.transform, false);
-                temp.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
-                temp.GetComponent<ShopItem>().Wep = Wep;
+                GameObject instance = Instantiate(UpgradePrefab);
+                instance.transform.SetParent(SelectUpgradePanelContainer.transform, false);
+                instance.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
+                instance.GetComponent<ShopItem>().Wep = Wep;
             }
         }
 
@@ -286,10 +286,10 @@ public class SecondaryMeleeShop : UIElement
             SelectUpgradePanelContainer.GetComponent<RectTransform>().sizeDelta = new Vector2(50f * Wep.magazineAttachments.Length, 159f);
             foreach (GameObject item in Wep.magazineAttachments)
             {
-                GameObject temp = Instantiate(UpgradePrefab);
-                temp.transform.SetParent(SelectUpgradePanelContainer.transform, false);
-                temp.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
-                temp.GetComponent<ShopItem>().Wep = Wep;
+                GameObject instance = Instantiate(UpgradePrefab);
+                instance.transform.SetParent(SelectUpgradePanelContainer.transform, false);
+                instance.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
+                instance.GetComponent<ShopItem>().Wep = Wep;
             }
         }
 
@@ -302,18 +302,18 @@ public class SecondaryMeleeShop : UIElement
             // Each skin entry is shown through the attachItem component on the same object.
             foreach (skinItem item in Wep.customSkins)
             {
-                GameObject temp = Instantiate(UpgradePrefab);
-                temp.transform.SetParent(SelectUpgradePanelContainer.transform, false);
-                temp.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
-                temp.GetComponent<ShopItem>().Wep = Wep;
+                GameObject instance = Instantiate(UpgradePrefab);
+                instance.transform.SetParent(SelectUpgradePanelContainer.transform, false);
+                instance.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
+                instance.GetComponent<ShopItem>().Wep = Wep;
             }
 
             foreach (skinItem item in Lobby.Instance.customSkinsAllWep)
             {
-                GameObject temp = Instantiate(UpgradePrefab);
-                temp.transform.SetParent(SelectUpgradePanelContainer.transform, false);
-                temp.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
-                temp.GetComponent<ShopItem>().Wep = Wep;
+                GameObject instance = Instantiate(UpgradePrefab);
+                instance.transform.SetParent(SelectUpgradePanelContainer.transform, false);
+                instance.GetComponent<ShopItem>().Upgrade = item.GetComponent<attachItem>();
+                instance.GetComponent<ShopItem>().Wep = Wep;
             }
         }
 
@@ -664,21 +664,21 @@ public class SecondaryMeleeShop : UIElement
     /// </summary>
     private void InstantiateByedUpgrade(string Name = "", wepItem Wep = null, attachItem Upgrade = null)
     {
-        GameObject temp = Instantiate(UpgradePrefab);
+        GameObject instance = Instantiate(UpgradePrefab);
         if (Upgrade != null && Upgrade.type == AttachType.skin)
         {
-            temp.transform.SetParent(CurrentSkinContainer.transform, false);
+            instance.transform.SetParent(CurrentSkinContainer.transform, false);
             if (Upgrade)
             {
-                temp.GetComponent<ShopItem>().Upgrade = Upgrade;
+                instance.GetComponent<ShopItem>().Upgrade = Upgrade;
             }
         }
         else
         {
-            temp.transform.SetParent(UpgradeContainer.transform, false);
+            instance.transform.SetParent(UpgradeContainer.transform, false);
             if (Upgrade)
             {
-                temp.GetComponent<ShopItem>().Upgrade = Upgrade;
+                instance.GetComponent<ShopItem>().Upgrade = Upgrade;
             }
 
             if (Upgrade)
@@ -689,15 +689,15 @@ public class SecondaryMeleeShop : UIElement
         
         if (Wep)
         {
-            temp.GetComponent<ShopItem>().Wep = Wep;
+            instance.GetComponent<ShopItem>().Wep = Wep;
         }
 
         if (Name != string.Empty)
         {
-            temp.GetComponent<ShopItem>().Name = Name;
+            instance.GetComponent<ShopItem>().Name = Name;
         }
 
-        temp.GetComponent<ShopItem>().Selected = true;
+        instance.GetComponent<ShopItem>().Selected = true;
     }
 
     /// <summary>
@@ -706,19 +706,19 @@ public class SecondaryMeleeShop : UIElement
     /// </summary>
     private void InstantiateNoneUpgrade(string Name = "", wepItem Wep = null, AttachType UpgradeType = AttachType.barrel)
     {
-        GameObject temp = Instantiate(UpgradePrefab);
+        GameObject instance = Instantiate(UpgradePrefab);
         if (UpgradeType == AttachType.skin)
         {
-            temp.transform.SetParent(CurrentSkinContainer.transform, false);
+            instance.transform.SetParent(CurrentSkinContainer.transform, false);
         }
         else
         {
-            temp.transform.SetParent(UpgradeContainer.transform, false);
+            instance.transform.SetParent(UpgradeContainer.transform, false);
         }
-        temp.GetComponent<ShopItem>().Wep = Wep;
-        temp.GetComponent<ShopItem>().Name = Name;
-        temp.GetComponent<ShopItem>().EmptyUpgradeType = UpgradeType;
-        temp.GetComponent<ShopItem>().Selected = true;
+        instance.GetComponent<ShopItem>().Wep = Wep;
+        instance.GetComponent<ShopItem>().Name = Name;
+        instance.GetComponent<ShopItem>().EmptyUpgradeType = UpgradeType;
+        instance.GetComponent<ShopItem>().Selected = true;
     }
 
     /// <summary>
